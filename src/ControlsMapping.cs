@@ -1,0 +1,8 @@
+using UnityEngine;
+using Rewired;
+
+/// <summary>
+/// No members.
+/// </summary>
+public class ControlsMapping : MonoBehaviour {
+}

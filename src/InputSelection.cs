@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Rewired;
+
+/// <summary>
+/// No members.
+/// </summary>
+public class InputSelection : MonoBehaviour
+{
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class MainMenu : MonoBehaviour {
+
+	public GameObject menu;
+
+
+    void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            menu.SetActive(true);
+            // A tiny scale instead of 0 keeps time almost stopped while paused; ResumeGame sets it
+            // back to 1.
+            Time.timeScale = 0.0001F;
+        }
+    }
+
+    public void StartGame(int level)
+    {
+        Application.LoadLevel(level);
+    }
+
+    public void OpenOptions()
+    {
+        
+    }
+
+    public void Quit()
+    {
+        Application.Quit();
+    }
+
+    public void ResumeGame()
+    {
+        menu.SetActive(false);
+        Time.timeScale = 1;
+    }
+}
