@@ -1,0 +1,6 @@
+/// <summary>
+/// Values of PlayerDataLocal.modePick.
+/// </summary>
+public static class ModePicked {
+	public const int singlePlayer = 1;
+}
