@@ -305,9 +305,8 @@ public class MultiOptions : MonoBehaviour {
             if (chosenGameMode != 2) chosenSetting = int.Parse(setting.text); //If game mode is point or seconds based process the settings value
             PlayerDataLocal.roundType = chosenGameMode;
             PlayerDataLocal.roundOption = chosenSetting;
-            // Stores the displayed text, which in modes 0 and 1 is a number rather than a
-            // difficulty name.
             PlayerDataLocal.difficulty = setting.text;      
+            foreach (string key in new string[] { "Easy", "Normal", "Hard" }) if (setting.text == LangParser.GetString(key)) PlayerDataLocal.difficulty = key; //Store the difficulty key, not its translation
             PlayerDataLocal.roundNumber = int.Parse(roundSetting.text);
 
             // The save has to come after every PlayerDataLocal field is set, and before the level

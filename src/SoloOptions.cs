@@ -130,8 +130,6 @@ public class SoloOptions : MonoBehaviour {
 		if (_playerObject.GetButtonDown("Confirm")) //Confirm toggle options (keyboard: Enter/ custom controller: A)
         {
             if (currentMode == 0) {
-                // Stores fixed English keys, unlike MultiOptions, which stores the localized
-                // display text.
                 PlayerDataLocal.difficulty = "Easy";                      //Sets Difficulty based on the chosen settings
             }
             else if (currentMode == 1)
