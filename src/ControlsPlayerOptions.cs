@@ -11,16 +11,23 @@ public class ControlsPlayerOptions : MonoBehaviour
     public TextMesh playerText;
 
     private int currentIndex = 0;
-    private bool canChange = true;
+    private static bool canChange = true;
 
     void Update()
     {
-
+        if (canChange && ReInput.players.GetSystemPlayer().GetButtonDown("BumperRight"))
+        {
+            UpdatePlayer(1);
+        }
+        else if (canChange && ReInput.players.GetSystemPlayer().GetButtonDown("BumperLeft"))
+        {
+            UpdatePlayer(-1);
+        }
     }
 
     void UpdatePlayer(int value)
     {
-        currentIndex += value;
+        currentIndex = System.Array.IndexOf(Layouts, gameObject) + value;
 
         if (currentIndex >= Layouts.Length)
         {
@@ -34,11 +41,11 @@ public class ControlsPlayerOptions : MonoBehaviour
         // Shows one-based numbers, e.g. index 0 is shown as "Player 1".
         playerText.text = "Player " + (currentIndex + 1);
         canChange = false;
-        StartCoroutine(ResetInputAvailability());
 
         // This object is disabled first, so the new layout takes over.
         gameObject.SetActive(false);
         Layouts[currentIndex].gameObject.SetActive(true);
+        Layouts[currentIndex].GetComponent<ControlsPlayerOptions>().StartCoroutine(ResetInputAvailability());
     }
 
     void DisablePreviousLayout(int currentIndex)

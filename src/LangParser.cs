@@ -24,12 +24,8 @@ public static class LangParser {
 		initialized = true;
 	}
 
-	/// <summary>
-	/// Saved at once, like the other options.
-	/// </summary>
 	public static void SetLanguage(string name) {
 		PlayerData.languageValue = name;
-		GameSave.Save();
 	}
 
 	public static string GetString(string key) {

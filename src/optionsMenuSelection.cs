@@ -154,8 +154,6 @@ public class OptionsMenuSelection : MonoBehaviour {
 
                 if (_playerObject.GetAxisRaw ("MoveHorizontal") > 0.4f && isGameOptions && isActive) {
                 
-                    // Rows 1 to 3 share the single currentOption counter, so switching rows
-                    // carries the previous row's position into the next list.
                     switch (currentIndex) {
                         case 1:
                             ChangeOption (1, resolutions, true);
@@ -297,7 +295,8 @@ public class OptionsMenuSelection : MonoBehaviour {
 
         Singleton<SoundManager>.Instance.StartSound (Singleton<SoundManager>.Instance.selectSound);
 
-        // Wraps the same way as the row index, e.g. -1 with 3 entries becomes 2.
+        // Steps from the entry the row shows; wraps the same way as the row index, e.g. -1 with 3 entries becomes 2.
+        currentOption = System.Array.IndexOf (currentOptions, options [currentIndex].GetComponent<TextMesh> ().text);
         currentOption += value;
         if (currentOption >= currentOptions.Length) {
 
@@ -447,7 +446,9 @@ public class OptionsMenuSelection : MonoBehaviour {
 
         Debug.LogWarning ("[Options] Options Applied");
 
-        cameraAspect.SetNewAspectRatio ();
+        if (cameraAspect != null) {
+            cameraAspect.SetNewAspectRatio ();
+        }
     }
     
     /// <summary>
@@ -473,7 +474,6 @@ public class OptionsMenuSelection : MonoBehaviour {
 
         Singleton<SoundManager>.Instance.StartSound (Singleton<SoundManager>.Instance.confirmSound);
 
-        // Null-checked here, unlike in ApplyOptions.
         if (cameraAspect != null) {
             cameraAspect.SetNewAspectRatio ();
         }
@@ -642,9 +642,11 @@ public class OptionsMenuSelection : MonoBehaviour {
         options [6].GetComponentInChildren<Checkbox> ().isChecked = PlayerData.vibrateOnOffValue;
         options [6].GetComponentInChildren<Checkbox> ().SelectState ();
 
-        // Reads the saved resolution without the zero check made in Start, so with nothing saved
-        // the label shows 0X0.
+        // As in Start, a zero saved value means nothing was saved yet: the last entry of Screen.resolutions is shown.
         currentResolution = new Vector2 (PlayerData.chosenResolutionValueX, PlayerData.chosenResolutionValueY);
+        if (currentResolution == Vector2.zero && possibleResolutions.Length > 0) {
+            currentResolution = new Vector2 (possibleResolutions [possibleResolutions.Length - 1].width, possibleResolutions [possibleResolutions.Length - 1].height);
+        }
 
         for (int i = 0; i < resolutions.Length; i++) {
             options [1].GetComponent<TextMesh> ().text = currentResolution.x.ToString () + "X" + currentResolution.y.ToString ();
