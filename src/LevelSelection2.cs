@@ -67,8 +67,9 @@ public class LevelSelection2 : MonoBehaviour
         currentLevel = 0;
 
         // Returns to the last played world and level as differences from the starting level 0 and
-        // from this world's index.
-        StartCoroutine(GoToDirectLevel(PlayerDataLocal.currentWorldInt, PlayerDataLocal.currentLevelInt));
+        // from this world's index; a world first shown by a move (input still held off) stays on it.
+        if (canInput || worldInt == PlayerDataLocal.currentWorldInt)
+            StartCoroutine(GoToDirectLevel(PlayerDataLocal.currentWorldInt, PlayerDataLocal.currentLevelInt));
     }
 
     void OnEnable()
@@ -119,13 +120,13 @@ public class LevelSelection2 : MonoBehaviour
         int nextWorldDiff = worldInt - currentWorld;
 
         // While a popup is open, the target becomes the newly unlocked world and level, taken as
-        // differences from the starting position.
+        // differences from the starting position, and stored for the target world's own Start.
         while(GetUnlockingState())
         {
             yield return null;
 
-            nextLevelDiff = unlockedLevelInt;
-            nextWorldDiff = unlockedWorldInt;
+            nextLevelDiff = PlayerDataLocal.currentLevelInt = unlockedLevelInt;
+            nextWorldDiff = PlayerDataLocal.currentWorldInt = unlockedWorldInt;
         }
 
         ResetAllLeaderboardsQueries();
@@ -168,6 +169,7 @@ public class LevelSelection2 : MonoBehaviour
         }
         worlds[currentWorld].SetActive(true);
         SetColors();
+        SetArrowColors();
         // Blocks input briefly on the newly shown world, so the same stick push does not also move
         // its selection.
         worlds[currentWorld].GetComponent<LevelSelection2>().StartCoroutine("WaitForInput");

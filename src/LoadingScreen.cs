@@ -42,8 +42,12 @@ public class LoadingScreen : Singleton<LoadingScreen>
 
         // Keeps the loading screen visible for at least three seconds before loading starts.
         yield return new WaitForSeconds(3f);
+        // Kept through the load so the controls come back on even where the new scene has no loader.
+        DontDestroyOnLoad(gameObject);
         AsyncOperation async = Application.LoadLevelAsync(levelName);
         yield return async;
+        yield return StartCoroutine(ResetPlayerControls(0.35f));
+        Destroy(gameObject);
     }
 
     IEnumerator ShowLoad(bool show)
