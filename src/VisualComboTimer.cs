@@ -195,7 +195,7 @@ public class VisualComboTimer : MonoBehaviour {
 	/// time.
 	/// </summary>
 	public void MoveToNextPoint() {
-		if (currentWaypoint > AlignedPath.Count - 1) {
+		if (currentWaypoint >= AlignedPath.Count - 1) {
 			return;
 		}
 		if (timerObject == null) {
@@ -204,7 +204,7 @@ public class VisualComboTimer : MonoBehaviour {
 		AlignedPathPassedThrough.Add(AlignedPath[currentWaypoint]);
 		currentWaypoint++;
 		// Remaining combo time divided by remaining segments; with 6s left and 3 segments left
-		// each takes 2s. On the last waypoint the divisor is zero.
+		// each takes 2s.
 		float timerTime = comboMainRef2.ComboTimer / (AlignedPath.Count - currentWaypoint);
 		iTween.MoveTo(timerObject.gameObject,
 			iTween.Hash("position", AlignedPath[currentWaypoint],

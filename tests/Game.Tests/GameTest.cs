@@ -12,6 +12,8 @@ using Xunit;
 /// Each test starts a fresh run of the game in its own save folder: the engine, the pads, the Steam client and the game's static state.
 public abstract class GameTest : IDisposable
 {
+    static readonly string[] board = LevelScene.Board;
+    static readonly Vector3[] spawns = LevelScene.Spawns;
     protected readonly string saveFolder = Directory.CreateTempSubdirectory("game-tests").FullName;
 
     protected GameTest()
@@ -20,6 +22,20 @@ public abstract class GameTest : IDisposable
         Pads.Reset();
         SteamAPI.Reset("Tester");
         NewRun();
+        LevelScene.Board = board;
+        LevelScene.Spawns = spawns;
+    }
+
+    /// The example's level (LevelScene), loaded as the menus leave it (LevelScene.Menus), with its start countdown run.
+    protected static void PlayLevel(Action<string> alsoBuild = null)
+    {
+        Host.scenes.Add(LevelScene.Name);
+        Host.sceneBuilder = name =>
+        {
+            LevelScene.Build(name);
+            alsoBuild?.Invoke(name);
+        };
+        Host.Load(LevelScene.Name);
     }
 
     /// The game started again: its static values back to their first ones (PlayerData loads the save again).
