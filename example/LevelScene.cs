@@ -151,7 +151,6 @@ public static class LevelScene
         Manager<CameraShakeManager>();
         Manager<SloMoManager>();
         Manager<LoadingScreen>().loadScreenObject = new[] { Sprite("LoadScreen") };
-        Root("StartCountdown", typeof(TextMesh), typeof(MeshRenderer), typeof(Countdown)).transform.position = new Vector3(7.5f, 4f, -3f);
 
         for (int i = 0; i < 4; i++)
         {
@@ -642,28 +641,3 @@ public static class LevelScene
     }
 }
 
-/// The level's start countdown, an animation in the scene: 3, 2, 1, then its last event starts the mode's timer and it hides
-/// (the pause menu waits for that).
-public class Countdown : MonoBehaviour
-{
-    public int seconds = 3;
-
-    IEnumerator Start()
-    {
-        TextMesh text = GetComponent<TextMesh>();
-        for (int i = seconds; i > 0; i--)
-        {
-            text.text = i.ToString();
-            yield return new WaitForSeconds(1f);
-        }
-        if (Singleton<GameModeManager>.Instance.isTimerMode)
-        {
-            Singleton<RoundTimer>.Instance.ActivateTimer();
-        }
-        else if (Singleton<GameModeManager>.Instance.isSinglePlayer)
-        {
-            Singleton<SinglePlayerManager>.Instance.ActivateTimer();
-        }
-        gameObject.SetActive(false);
-    }
-}

@@ -97,11 +97,6 @@ public static class Program
     static void Show()
     {
         string top = "  t " + Time.time.ToString("0.00");
-        GameObject countdown = GameObject.Find("StartCountdown");
-        if (countdown != null)
-        {
-            top += " | countdown " + countdown.GetComponent<TextMesh>().text;
-        }
         RoundTimer timer = UnityEngine.Object.FindObjectOfType<RoundTimer>();
         if (timer != null && timer.GetComponent<TextMesh>().text != "")
         {

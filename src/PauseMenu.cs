@@ -25,7 +25,7 @@ public class PauseMenu : MonoBehaviour
 
     private void Start()
     {
-        m_StartCountDown = GameObject.Find("StartCountdown").gameObject;
+        m_StartCountDown = GameObject.Find("StartCountdown");
 
         if (Singleton<PlayerManager>.Instance.playersInstance.Length >= 1)
         {

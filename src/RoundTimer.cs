@@ -34,6 +34,7 @@ public class RoundTimer : Singleton<RoundTimer>
         {
             timer = Singleton<GameModeManager>.Instance.timer;
             timerStart = timer;
+            ActivateTimer();
         }
     }
 

@@ -108,6 +108,7 @@ public class SinglePlayerManager : Singleton<SinglePlayerManager>
         SpawnTimer();
 
         ResetTimer();
+        ActivateTimer();
     }
 
 
