@@ -37,6 +37,13 @@ namespace UnityEngine
         static float fixedAccumulator;
         static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
 
+        // An error of the engine's own (a script asking for what isn't there), logged and kept for the host.
+        internal static void Fail(string message)
+        {
+            Debug.LogError(message);
+            Host.errors.Add(message);
+        }
+
         internal static IEnumerable<GameObject> SceneObjects()
         {
             return objects.Where(g => g.InScene).ToList();
@@ -144,7 +151,7 @@ namespace UnityEngine
             MethodInfo method = Method(behaviour.GetType(), name);
             if (method == null)
             {
-                Debug.LogError("Method " + name + " not found on " + behaviour);
+                Fail("Method " + name + " not found on " + behaviour);
                 return null;
             }
             return Invoke(behaviour, method, value);
@@ -227,7 +234,7 @@ namespace UnityEngine
         {
             if (!owner.gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Fail("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
             Coroutine coroutine = new Coroutine { owner = owner, routine = routine, methodName = methodName };
@@ -603,6 +610,11 @@ namespace UnityEngine
             }
             if (type.IsValueType)
             {
+                if (type.IsSerializable)
+                {
+                    copy = Activator.CreateInstance(type);
+                    CopyFields(value, copy, map);
+                }
                 return true;
             }
             if (type.IsSerializable && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)

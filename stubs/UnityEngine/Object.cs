@@ -293,7 +293,7 @@ namespace UnityEngine
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
             {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+                Engine.Fail("SendMessage " + methodName + " has no receiver!");
             }
         }
 

@@ -68,7 +68,6 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Console.Error.WriteLine("Error: " + message);
-            Host.errors.Add(Convert.ToString(message));
         }
 
         public static void LogException(Exception exception)
