@@ -82,7 +82,11 @@ public static class LevelScene
         }
         Prefabs();
         Root("SteamManager").AddComponent<SteamManager>();
-        Root("SoundManager").AddComponent<SoundManager>();
+        // The level's music: a looping source that plays on awake.
+        SoundManager sounds = Root("SoundManager").AddComponent<SoundManager>();
+        sounds.LevelMusic = Child(sounds.gameObject, "LevelMusic", typeof(AudioSource)).GetComponent<AudioSource>();
+        sounds.LevelMusic.clip = new AudioClip { name = "LevelMusic" };
+        sounds.LevelMusic.loop = true;
 
         GameObject camera = Root("Main Camera", typeof(Camera));
         camera.tag = "MainCamera";

@@ -9,9 +9,9 @@ using Rewired;
 public class RumbleManager : Singleton<RumbleManager>
 {
     /// <summary>
-    /// To avoid letting a vibration when two were asked one after another.
+    /// To avoid letting a vibration when two were asked one after another, for each player.
     /// </summary>
-    private bool once = false;
+    private HashSet<Player> once = new HashSet<Player>();
 
     /// <summary>
     /// Static switch shared by every instance; when false all vibration calls do nothing.
@@ -30,9 +30,9 @@ public class RumbleManager : Singleton<RumbleManager>
         if(isActive == false)
             return;
         
-        // Blocks new vibrations while a waitForEnd vibration is running, until StopVibrate clears
-        // it.
-        if (once)
+        // Blocks the player's new vibrations while a waitForEnd vibration is running, until
+        // StopVibrate clears it.
+        if (once.Contains(_playerObject))
             return;
 
         foreach (Joystick stick in _playerObject.controllers.Joysticks)
@@ -45,10 +45,9 @@ public class RumbleManager : Singleton<RumbleManager>
             stick.SetVibration(vibrationForce, vibrationForce);
             // One stop coroutine per vibrating stick; each stops all sticks of that player.
             StartCoroutine(StopPlayerVibration(_playerObject, duration));
+            if (waitForEnd)
+                once.Add(_playerObject);
         }
-
-        if (waitForEnd)
-            once = true;
 
  
     }
@@ -68,7 +67,7 @@ public class RumbleManager : Singleton<RumbleManager>
         }
 
         // Any stop, including the timed one, unlocks the next vibration.
-        once = false;
+        once.Remove(_playerObject);
 
     }
 

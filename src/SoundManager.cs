@@ -70,6 +70,12 @@ public class SoundManager : Singleton<SoundManager> {
 		}
 	}
 
+	void Start () {
+		// Music that plays on awake is stopped while music is off.
+		if (!musicOn)
+			ToggleMusic(false);
+	}
+
 	bool IsMusic (AudioSource source) {
 		return source == MenuMusic || source == LevelMusic || source == FMJingle || source == DTJingle || source == GKJingle || source == MAJingle;
 	}
