@@ -14,7 +14,7 @@ public class GoToStep10 : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Fires every frame while enough players are done, so ChangeStep can repeat.
+	/// Fires once, when enough players are done, on the tutorial of the first one done.
 	/// </summary>
 	void CheckPlayersReady() {
 		if (GetPlayersNb() >= mainCharSelect.numberOfPlayers && mainCharSelect.numberOfPlayers != 0) {
@@ -23,6 +23,7 @@ public class GoToStep10 : MonoBehaviour {
 			mainTuts[firstDone].ChangeStep();
 			DeactivateAllCharSelect();
 			mainCharSelect.RemoveZeros();
+			Destroy(this);
 		}
 	}
 
@@ -31,11 +32,10 @@ public class GoToStep10 : MonoBehaviour {
 		foreach (MainTutorial mainTut in mainTuts) {
 			if (mainTut.isDone) {
 				count++;
+				if (firstDone == -1) {
+					firstDone = mainTut.playerNb;
+				}
 			} 
-			// Only the first tutorial's player number is recorded, whether or not it is done.
-			if (firstDone == -1) {
-				firstDone = mainTut.playerNb;
-			}
 		}
 		return count;
 	}

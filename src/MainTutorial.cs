@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// A step machine: each ChangeStep call raises a flag, and the next Update hides the objects of
-/// step N_ and shows those of step N+1.
+/// A step machine: each ChangeStep call adds a step to take, and each Update takes one: it hides
+/// the objects of step N_ and shows those of step N+1.
 /// </summary>
 public class MainTutorial : MonoBehaviour {
 
@@ -12,7 +12,7 @@ public class MainTutorial : MonoBehaviour {
     /// </summary>
     public int playerNb;
     private int currentStep;
-    public bool changeStep;
+    public int changeStep;
     public GameObject[] step1;
     public GameObject[] step1_;
     public GameObject[] step2;
@@ -37,8 +37,8 @@ public class MainTutorial : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        // Starting with the flag set makes the first Update show the step1 objects.
-        changeStep = true;
+        // Starting with one step to take makes the first Update show the step1 objects.
+        changeStep = 1;
 	}
 	
 	// Update is called once per frame
@@ -48,9 +48,9 @@ public class MainTutorial : MonoBehaviour {
 
     void DoNextStep()
     {
-        // At most one step is taken per frame; several ChangeStep calls in the same frame still
-        // make only one advance.
-        if (!changeStep)
+        // One step is taken per frame for each ChangeStep call, so several calls in the same
+        // frame advance as many steps over the next frames.
+        if (changeStep == 0)
             return;
         // After case 9, currentStep keeps rising but no case matches, so later ChangeStep calls
         // have no effect.
@@ -106,9 +106,7 @@ public class MainTutorial : MonoBehaviour {
                 break;
         }
         currentStep++;
-        // The flag is cleared after currentStep++, so a ChangeStep made during this switch is
-        // lost.
-        changeStep = false;
+        changeStep--;
     }
 
     void ActiveStepObjects(GameObject[] step, bool active)
@@ -135,7 +133,7 @@ public class MainTutorial : MonoBehaviour {
     }
     public void ChangeStep()
     {
-        changeStep = true;
+        changeStep++;
     }
 
     /// <summary>
