@@ -234,11 +234,6 @@ public class SinglePlayerManager : Singleton<SinglePlayerManager>
             }
             SetTimerVisual();
         }
-
-        if (Input.GetKeyDown(KeyCode.Q))
-        {
-            ResetTimer();
-        }
     }
 
     /// <summary>

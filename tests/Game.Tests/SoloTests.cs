@@ -1,0 +1,95 @@
+using System.Linq;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+public class SoloTests : GameTest
+{
+    static float Line => SinglePlayerManager.Instance.TimerCurrent;
+
+    // A pad held for some frames: the stick on x and RB (grab, then throw).
+    static void Hold(int pad, float x, int frames)
+    {
+        Pads.SetAxis(pad, "L_XAxis", x);
+        if (x != 0) Pads.Press(pad, "RB"); else Pads.Release(pad, "RB");
+        Host.Frames(frames);
+    }
+
+    // The player grabs the red block beside it and throws it the same way, against two reds: a combo of three.
+    static void GrabAndThrow(int pad, float x)
+    {
+        Hold(pad, x, 2); Hold(pad, 0, 40);
+        Hold(pad, x, 2); Hold(pad, 0, 30);
+    }
+
+    // No play until the line is full and the end panel has shown the score and moved the star.
+    static SoloEndPanel PlayToEnd()
+    {
+        Host.Seconds(70, 0.05f);
+        Assert.False(SinglePlayerManager.Instance.isActivated);
+        Assert.True(GameEndManager.Instance.isGame);
+        Host.Seconds(2);
+        return Object.FindObjectOfType<SoloEndPanel>();
+    }
+
+    [Fact]
+    public void BlocksAndCombosPushTheLineBackAndAFullLineEndsTheGameOnTheSoloPanel()
+    {
+        LevelScene.Menus(1, 1, 2, 0, 1, "Easy");
+        PlayLevel();
+        Host.Frames(30);
+        Assert.True(Line > 0);
+
+        Hold(0, 1, 2); Hold(0, 0, 40);
+        float beforeThrow = Line;
+        Hold(0, 1, 2); Hold(0, 0, 60);
+        Assert.True(Line < beforeThrow, "the block added pushes the line back");
+
+        while (PlayerStats.Instance.playersStats[0].ComboCount == 0) Host.Frame();
+        float comboEnd = Line;
+        Host.Seconds(1);
+        Assert.True(Line < comboEnd - 3, "the finished combo of three pushes it back further");
+
+        SoloEndPanel panel = PlayToEnd();
+        Transform slot1 = panel.transform.Find("Slot1");
+        Assert.Equal(ScoreManager.Instance.ScoreTotalPlayers.ToString(), panel.teamScore.text);
+        Assert.Equal(slot1.position, panel.m_Star.transform.position);
+        // The panel's own slots (its copy of ShowPlayersIcons.PlayerSlot): the player's win icon, the other slots hidden.
+        Assert.Equal("FatMaxkWinIcon", slot1.Find("Icon").GetComponent<SpriteRenderer>().sprite.name);
+        Assert.False(panel.transform.Find("Slot2").gameObject.activeSelf);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void TheStarGoesOverThePlayerWhoAddedMostBlocksToCombos()
+    {
+        LevelScene.Board = (string[])LevelScene.Board.Clone();
+        LevelScene.Board[7] = "...R......RR.R..";
+        LevelScene.Menus(2, 1, 2, 0, 1, "Easy");
+        PlayLevel();
+        Host.Frames(30);
+        GrabAndThrow(1, -1);
+
+        SoloEndPanel panel = PlayToEnd();
+        Assert.Equal(panel.transform.Find("Slot2").position, panel.m_Star.transform.position);
+        Assert.NotEqual(panel.transform.Find("Slot1").position, panel.m_Star.transform.position);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void TheQKeyNeitherEmptiesTheLineNorFailsWithoutOne()
+    {
+        LevelScene.Menus(1, 1, 2, 0, 1, "Easy");
+        PlayLevel();
+        Host.Seconds(5);
+        Host.Press(KeyCode.Q);
+        Host.Frames(2);
+        Assert.True(Line > 5);
+
+        LevelScene.Menus(2, 0, 0, 30, 1, "30");
+        PlayLevel();
+        Host.Press(KeyCode.Q);
+        Host.Frames(2);
+        Assert.Empty(Host.errors);
+    }
+}
