@@ -39,6 +39,8 @@ public static class LevelScene
 
     // The prefabs, kept outside the scene; built again after Host.Reset.
     public static GameObject Cube, Clone, PUBox, Destructable, Coin;
+    // The special blocks the power-up spawner drops (PowerUpManager.GetPu), by colour: a red, a green and a blue effect.
+    public static readonly Dictionary<string, GameObject> Specials = new Dictionary<string, GameObject>();
     public static readonly GameObject[] Characters = new GameObject[4];
     static readonly Dictionary<string, colorBlocks> blocks = new Dictionary<string, colorBlocks>();
     static GameObject monsterPart, monsterEye, trailPart;
@@ -280,7 +282,8 @@ public static class LevelScene
     {
         PowerUpManager powerUps = Manager<PowerUpManager>();
         powerUps.DestructableCube = Destructable;
-        powerUps.PowerUpList = new List<PowerUpManager.PowerUps>(Array.ConvertAll(Colors, c => new PowerUpManager.PowerUps { tagName = c, MultiPU = PUBox, SoloPU = PUBox }));
+        powerUps.PowerUpList = new List<PowerUpManager.PowerUps>(Array.ConvertAll(Colors, c => new PowerUpManager.PowerUps { tagName = c, MultiPU = Specials[c], SoloPU = Specials[c] }));
+        powerUps.PowerUpList.Add(new PowerUpManager.PowerUps { tagName = PUBox.name, MultiPU = PUBox, SoloPU = PUBox });
         EffectCubeSpawnerManager spawner = Manager<EffectCubeSpawnerManager>();
         spawner.TimeInterval = new Vector2(8f, 12f);
         spawner.maxSpecialAllowed = 2;
@@ -429,6 +432,19 @@ public static class LevelScene
         box.thisCubeState = PUBox.GetComponent<CubeState>();
         box.thisAnimator = PUBox.GetComponentInChildren<Animator>();
         box.collectedFX = Child(PUBox, "CollectedFX", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        Type[] effects = { typeof(RedEffect), typeof(GreenEffect), typeof(BlueEffect) };
+        for (int i = 0; i < Colors.Length; i++)
+        {
+            GameObject special = Specials[Colors[i]] = NewBlock(Colors[i] + "Effect", CubeLayer, true);
+            special.tag = "PU";
+            special.GetComponent<CubeState>().isActive = true;
+            special.GetComponent<CubeAnimationManager>().colorBlockDefault = blocks[Colors[i]];
+            special.GetComponent<MoveThrow>().isSpecialITEM = true;
+            SpecialCubeFXstartstop fx = special.AddComponent<SpecialCubeFXstartstop>();
+            fx.fxToTurnOffOnThrow = fx.fxToTurnOffOnLanded = Child(special, "IdleFX", typeof(ParticleSystem));
+            fx.fxToTurnOnOnThrow = Child(special, "ThrownFX", typeof(ParticleSystem));
+            ((CubeEffect)special.AddComponent(effects[i])).FXhit = Child(special, "HitFX", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+        }
         Destructable = NewBlock("DestructableCube", CubeLayer, true);
         Destructable.tag = "Pickable";
         Destructable.GetComponent<CubeState>().isActive = true;

@@ -42,7 +42,12 @@ public class CheckAdjacentManager : Singleton<CheckAdjacentManager> {
 			
 			CheckAdjacent(pos.x , pos.y , CubesToTestMatch[0].transform.tag , Vector3.zero , PointCheck);
 
-			AnalyzeResults();
+			CubeEffect effect = CubesToTestMatch[0].GetComponent<CubeEffect>();
+			if(effect){
+				SpecialEffect(effect);
+			}else{
+				AnalyzeResults();
+			}
 			// Removal comes last because AnalyzeResults and everything it calls read
 			// CubesToTestMatch[0] as the activating cube.
 			CubesToTestMatch.RemoveAt(0);

@@ -350,7 +350,8 @@ public class ComboMain : MonoBehaviour
 
     public void ChangeOwnerShipOfCombo(int newPlayerOwner)  //sometimes we wanna give the combo to another player
     {
-
+        playerWinning = newPlayerOwner;
+        lastBlockAdded.playerWinning = newPlayerOwner;
     }
     #region not used
     public void PlayStomp(Vector3 dir)

@@ -15,6 +15,7 @@ public class PUbox : MonoBehaviour,IPickable {
 
 		Destroy(GetComponent<Collider>());
 		GridManager.Instance.RemoveCubeOffGrid(thisCubeState);
+		Singleton<EffectCubeSpawnerManager>.Instance.currentNumOfSpecial--;
 		collectedFX.Play();
 		thisAnimator.Play("Collected");
 
