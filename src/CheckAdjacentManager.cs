@@ -148,7 +148,7 @@ public class CheckAdjacentManager : Singleton<CheckAdjacentManager> {
 			// or close a combo
 			ComboMain mainCombo = null; // the CLOSE COMBO
 			// Closing is tried only when the activating cube sits on one of a connected combo's
-			// end targets; the first connected combo always becomes the survivor.
+			// end targets; that combo becomes the survivor.
 			if(!isSkipCloseCombo){
 				foreach( ComboMain combo in comboConnectedTo){ // for all the combo connected
 
@@ -174,7 +174,7 @@ public class CheckAdjacentManager : Singleton<CheckAdjacentManager> {
 
 						// allow for end Coombo Effect
 						if( !isAbortCombo ){
-							CloseCombo( mainCombo );
+							CloseCombo( combo );
 							// CloseCombo has already merged, destroyed and ended the combos, so
 							// the push path below must not run.
 							return; // close the combo deletes all other treatments, return to not treate

@@ -29,8 +29,8 @@ public class ComboMonster : MonoBehaviour
 		// In this mode the cubes come from the children and not from comboRef.
 		if(isPlayAnimOnStartHardCode)
 		{
-			SetAnims();
 			cubes = GetComponentsInChildren<CubeState>();
+			SetAnims();
 		}
 	}
 	
@@ -55,7 +55,7 @@ public class ComboMonster : MonoBehaviour
 	{
 		List<MonsterAnimationManager> allMonsterPieces = new List<MonsterAnimationManager>();
 
-		foreach (CubeState cube in comboRef.cubesInCombo)
+		foreach (CubeState cube in isPlayAnimOnStartHardCode ? cubes : (IEnumerable<CubeState>)comboRef.cubesInCombo)
 		{
 			MonsterAnimationManager[] Anima = cube.GetComponentsInChildren<MonsterAnimationManager>();
 			for (int i = 0; i < Anima.Length; i++) 

@@ -21,6 +21,7 @@ public class FXStarParticles : MonoBehaviour
 
 		thisParticleSystem.Play();
 
+		particles = new ParticleSystem.Particle[thisParticleSystem.maxParticles];
 		SetParticles();
 
 		StartCoroutine(GetParticlesPos());

@@ -1,0 +1,141 @@
+using System.Linq;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+public class ComboTests : GameTest
+{
+    // A versus match on time (60 s, one round) for the given players, on the given board (top row first, y 8 to 0).
+    static void Play(int players, params string[] board)
+    {
+        LevelScene.Board = board;
+        LevelScene.Menus(players, 0, 0, 60, 1, "30");
+        PlayLevel();
+        Host.Frames(30);
+    }
+
+    // The player on pad grabs the block beside him (stick toward it and RB), then throws it the same way.
+    static void GrabAndThrow(int pad, float x)
+    {
+        for (int i = 0; i < 2; i++)
+        {
+            Pads.SetAxis(pad, "L_XAxis", x);
+            Pads.Press(pad, "RB");
+            Host.Frames(2);
+            Pads.SetAxis(pad, "L_XAxis", 0f);
+            Pads.Release(pad, "RB");
+            Host.Frames(i == 0 ? 40 : 30);
+        }
+    }
+
+    static ComboMain[] Combos()
+    {
+        return ComboManager.Instance.listOfActiveCombos.ToArray();
+    }
+
+    static int Score(int player)
+    {
+        return ScoreManager.Instance.scoreForPlayers[player - 1];
+    }
+
+    static playerStat Stats(int player)
+    {
+        return PlayerStats.Instance.playersStats[player - 1];
+    }
+
+    [Fact]
+    public void AThirdRedBlockMakesACombo_ThatScoresForItsThrowerWhenItsTimerRunsOut()
+    {
+        // Player 2 waits on a ledge where a coin of the combo flies.
+        LevelScene.Spawns[1] = new Vector3(14f, 6f, 0f);
+        Play(2, "................", "................", "................", "..............#.", "................",
+            "................", "................", "...R......RR....", "################");
+        GrabAndThrow(0, 1f);
+        Host.Seconds(0.5f);
+
+        ComboMain combo = Assert.Single(Combos());
+        Assert.Equal(1, combo.playerWinning);
+        Assert.Equal(new[] { "Red", "Red", "Red" }, combo.cubesInCombo.Select(c => c.tag));
+        CubeState[] blocks = combo.cubesInCombo.ToArray();
+
+        Host.Seconds(5f);
+        Assert.Empty(Combos());
+        Assert.Equal(3, Score(1));
+        Assert.Equal("3", HUDManager.Instance.scoresText[0].text);
+        Assert.Equal(1, Stats(1).ComboCount);
+        Assert.Single(Object.FindObjectsOfType<ComboMonster>());
+        Assert.Equal(1, Score(2));   // the coin's point
+        Assert.Equal("1", HUDManager.Instance.scoresText[1].text);
+
+        // Some 30 s after it ended, the monster's blocks are blocks of a colour again.
+        Host.Seconds(30f);
+        Assert.Empty(Object.FindObjectsOfType<ComboMonster>());
+        Assert.All(blocks, b => Assert.Contains(b.tag, LevelScene.Colors));
+    }
+
+    [Fact]
+    public void ARedBlockLandedOnAnothersLiveCombo_StealsIt()
+    {
+        LevelScene.Spawns[1] = new Vector3(14f, 2f, 0f);
+        Play(2, "................", "................", "................", "................", "................",
+            "................", ".........#...R..", "...R......RR.##.", "################");
+        GrabAndThrow(0, 1f);
+        Host.Seconds(0.5f);
+        Assert.Equal(1, Assert.Single(Combos()).playerWinning);
+        GrabAndThrow(1, -1f);   // along the row above, onto the combo's first block
+
+        ComboMain combo = Assert.Single(Combos());
+        Assert.Equal(2, combo.playerWinning);
+        Assert.Equal(4, combo.cubesInCombo.Count);
+        Assert.Equal(1, Stats(2).Steal);
+        Host.Seconds(6f);
+        Assert.Equal(0, Score(1));
+        Assert.Equal(4, Score(2));
+    }
+
+    [Fact]
+    public void ClosingACombo_GivesTheWholeFusedComboToTheCloser()
+    {
+        // Player 1 makes a green combo, player 3 a red one; player 2 lands a red block on the red combo's end target,
+        // touching the green combo first (through the loose red blocks above it).
+        LevelScene.Spawns = new[] { new Vector3(1f, 1f, 0f), new Vector3(14f, 2f, 0f), new Vector3(12f, 1f, 0f), new Vector3(3f, 5f, 0f) };
+        Play(3, "................", "................", "................", "................", "................",
+            "................", "......RR.....R..", "..G..GG#RR.R.##.", "################");
+        GrabAndThrow(0, 1f);
+        GrabAndThrow(2, -1f);
+        Assert.Equal(2, Combos().Length);
+        GrabAndThrow(1, -1f);
+        Host.Seconds(2f);
+
+        Assert.Empty(Combos());
+        Assert.Equal(new[] { 0, 27, 0 }, ScoreManager.Instance.scoreForPlayers);   // 9 blocks of 3 points
+        Assert.Equal(1, Stats(2).Steal);
+        Assert.Equal(1, Stats(2).ComboClosed);
+        Assert.Equal(0, Stats(1).ComboCount);
+    }
+
+    [Fact]
+    public void AMonsterAndAStarEffectPlacedInTheLevel_Animate()
+    {
+        LevelScene.Menus(2, 0, 0, 60, 1, "30");
+        Animator eye = null;
+        PlayLevel(scene =>
+        {
+            GameObject monster = new GameObject("Monster");
+            CubeState block = LevelScene.Block(new Vector3(7f, 6f, 0f), "Solidified");
+            block.transform.parent = monster.transform;
+            eye = new GameObject("Eye", typeof(Animator)).GetComponent<Animator>();
+            eye.transform.parent = block.MonsterVisual.transform;
+            MonsterAnimationManager blink = eye.gameObject.AddComponent<MonsterAnimationManager>();
+            blink.ThisAnimates = "Eye";
+            blink.AnimationToPlay = new[] { "eye_blink" };
+            blink.ObjectToAnimate = new GameObject("Pupil", typeof(SpriteRenderer));
+            blink.ObjectToAnimate.transform.parent = eye.transform;
+            monster.AddComponent<ComboMonster>().isPlayAnimOnStartHardCode = true;
+            new GameObject("Stars", typeof(ParticleSystem), typeof(FXStarParticles));
+        });
+        Host.Seconds(6f);
+        Assert.Equal("eye_blink", eye.currentState);
+        Assert.DoesNotContain(Host.errors, e => e.Contains("ComboMonster") || e.Contains("FXStarParticles"));
+    }
+}
