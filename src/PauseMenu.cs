@@ -59,7 +59,7 @@ public class PauseMenu : MonoBehaviour
 
     private void PauseGame()
     {
-        if (Singleton<RoundEndManager>.Instance.isGame) return;
+        if (Singleton<RoundEndManager>.Instance.isGame || Singleton<RoundEndManager>.Instance.doinIt) return;
         if (Singleton<GameEndManager>.Instance.isGame) return;
         // Pausing is blocked during the start countdown and at round or game end, so those
         // sequences are never frozen halfway.

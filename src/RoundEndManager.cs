@@ -146,6 +146,7 @@ public class RoundEndManager : Singleton<RoundEndManager>
         // Set after StartCoroutine, but GiveRoundPoint yields before it clears the flag, so the
         // true value holds during the wait.
         doinIt = true;
+        isBetweenRound = true;
 
         Singleton<ScoreManager>.Instance.currentWinner = -1;
 
@@ -202,6 +203,7 @@ public class RoundEndManager : Singleton<RoundEndManager>
         {
             doinIt = false;
             roundEnded = false;
+            isBetweenRound = false;
 
             Destroy(backgroundInstance);
 

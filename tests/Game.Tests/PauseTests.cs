@@ -1,0 +1,102 @@
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+/// The pause menu in a versus match of the example's level (job 15): player 1 throws the red block beside it to the right.
+public class PauseTests : GameTest
+{
+    static PauseMenu Menu()
+    {
+        return Object.FindObjectOfType<PauseMenu>();
+    }
+
+    static bool Paused()
+    {
+        return LevelScene.Field<bool>(Menu(), "paused");
+    }
+
+    static string Timer()
+    {
+        return Object.FindObjectOfType<RoundTimer>().GetComponent<TextMesh>().text;
+    }
+
+    static void Tap(int pad, string action, int frames = 30)
+    {
+        Pads.Press(pad, action);
+        Host.Frame();
+        Pads.Release(pad, action);
+        Host.Frames(frames);
+    }
+
+    // Player 1's stick right with RB for two frames: grabs the block on its right, or throws the held one.
+    static void Act()
+    {
+        Pads.SetAxis(0, "L_XAxis", 1f);
+        Pads.Press(0, "RB");
+        Host.Frames(2);
+        Pads.SetAxis(0, "L_XAxis", 0f);
+        Pads.Release(0, "RB");
+    }
+
+    [Fact]
+    public void PauseHoldsTimerAndThrowsUntilResumeAndQuitLoadsLevelSelection()
+    {
+        LevelScene.Menus(2, 0, 0, 60, 1, "Easy");
+        PlayLevel();
+        Act();
+        Host.Frames(40);
+        while (Timer() != "0:50")
+        {
+            Host.Frame();
+        }
+        Act();
+        Host.Frames(6);
+        Tap(1, "PausePlayer", 0);
+        Assert.True(Paused());
+        Transform block = LevelScene.Players()[0].GetComponent<TargetAiming>().objectThrown.transform;
+        Vector3 flying = block.position;
+        Assert.True(flying.x > 3f && flying.x < 9f);
+        Host.Seconds(3f);
+        Assert.Equal("0:50", Timer());
+        Assert.Equal(flying, block.position);
+
+        Tap(1, "PausePlayer", 0);
+        Assert.False(Paused());
+        Host.Seconds(1.5f);
+        Assert.Equal("0:49", Timer());
+        Assert.True(block.position.x >= 9f && !block.GetComponent<MoveThrow>().enabled);
+
+        Host.Press(KeyCode.Escape);
+        Host.Frame();
+        Host.Release(KeyCode.Escape);
+        Host.Frames(30);
+        Assert.True(Paused());
+        Pads.SetAxis(1, "Look", -1f);
+        Host.Frames(10);
+        Pads.SetAxis(1, "Look", 0f);
+        Tap(1, "Jump");
+        Assert.True(Menu().confirmMenu.activeSelf);
+        Tap(1, "Jump", 240);
+        Assert.Equal("LevelSelection2", Application.loadedLevelName);
+        Assert.Empty(Host.errors);
+    }
+
+    // A points match of two rounds with a cap of 3, won by player 1's first combo: the menu stays shut while the round ends,
+    // so the next round does not hand the players back behind an open pause menu.
+    [Fact]
+    public void PauseDoesNotOpenWhileARoundEnds()
+    {
+        LevelScene.Menus(2, 0, 1, 3, 2, "Easy");
+        PlayLevel();
+        Act();
+        Host.Frames(40);
+        Act();
+        for (int i = 0; i < 1200 && !RoundEndManager.Instance.doinIt; i++)
+        {
+            Host.Frame();
+        }
+        Tap(1, "PausePlayer");
+        Assert.True(RoundEndManager.Instance.doinIt);
+        Assert.False(Paused());
+    }
+}
