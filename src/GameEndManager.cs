@@ -112,6 +112,7 @@ public class GameEndManager : Singleton<GameEndManager> {
 		
 		SteamTenRoundsAchievement();
 		SteamMillionPointsAchievement();
+		SteamHundredGamesAchievement();
 	}
 	
 	IEnumerator ShowPanels() {

@@ -89,7 +89,7 @@ public class HighScoreNameInput : MonoBehaviour
                     }
                     else
                     {
-                        HighScoresManagerCoop.AddToHighscores(name, Singleton<ScoreManager>.Instance.scoreForPlayers[Singleton<RoundEndManager>.Instance.roundPlayer]);
+                        HighScoresManagerCoop.AddToHighscores(name, Singleton<ScoreManager>.Instance.ScoreTotalPlayers);
                     }
                 }
                 else

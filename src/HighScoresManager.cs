@@ -99,13 +99,11 @@ public class HighScoresManager : Singleton<HighScoresManager>
 
     }
 
-    /// <summary>
-    /// Inserts at the front of lists that are never cleared, so each enable adds the saved entries
-    /// again ahead of the old ones.
-    /// </summary>
     void LoadScores()
     {
 
+        names.Clear();
+        scores.Clear();
         for (int i = 0; i < PlayerData.highscoresNameValue.Length; i++)
         {//grab the amount as you want
             names.Insert(i, PlayerData.highscoresNameValue[i]);

@@ -77,12 +77,11 @@ public class HighScoresManagerCoop : Singleton<HighScoresManagerCoop>
         }
     }
 
-    /// <summary>
-    /// Also inserts at the front without clearing, like the solo loader.
-    /// </summary>
     public void LoadScores()
     {
 
+        names.Clear();
+        scores.Clear();
         for (int i = 0; i < PlayerData.highscoresNameCoopValue.Length; i++)
         {//grab the amount as you want
             names.Insert(i, PlayerData.highscoresNameCoopValue[i]);

@@ -77,12 +77,11 @@ public class HighScoresManagerMulti : Singleton<HighScoresManagerMulti>
         }
     }
 
-    /// <summary>
-    /// Also inserts at the front without clearing, like the solo loader.
-    /// </summary>
     public void LoadScores()
     {
 
+        names.Clear();
+        scores.Clear();
         for (int i = 0; i < PlayerData.highscoresNameMultiValue.Length; i++)
         {//grab the amount as you want
             names.Insert(i, PlayerData.highscoresNameMultiValue[i]);

@@ -233,9 +233,20 @@ public class RoundEndManager : Singleton<RoundEndManager>
 
         else
         {
-            // Rank 0 is always passed, so every match end that reaches here tries the master
-            // achievement too.
-            SteamHighscore(0);
+            // A score that ranks in the table of its mode asks for a name before the game end.
+            int hsRank = PlayerDataLocal.modePick != 1 ? HighScoresManagerMulti.GetRank(Singleton<ScoreManager>.Instance.scoreForPlayers[roundPlayer])
+                : Singleton<PlayerManager>.Instance.playersInstance.Length == 1 ? HighScoresManager.GetRank(Singleton<ScoreManager>.Instance.ScoreTotalPlayers)
+                : HighScoresManagerCoop.GetRank(Singleton<ScoreManager>.Instance.ScoreTotalPlayers);
+
+            if (hsRank < 10)
+            {
+                SteamHighscore(hsRank);
+                highScoreInput.SetActive(true);
+                waitingForHighScore = true;
+                while (waitingForHighScore)
+                    yield return null;
+                highScoreInput.SetActive(false);
+            }
 
             this.SteamLeaderboards();
 
