@@ -87,7 +87,7 @@ public class PushBlockManager : Singleton<PushBlockManager> {
 			List<GameObject> playerToPush = PlayerOnGrid(finalPosition);
 			if(playerToPush.Count > 0){
 				for (int j = 0; j < playerToPush.Count; j++) {
-					playerToPush[j].GetComponent<PlayerSquash>().MovePlayer(cubesNotBlocked[i].transform.position, directionTmp);
+					playerToPush[j].GetComponent<PlayerSquash>().MovePlayer(finalPosition, directionTmp);
 				}
 			}
 		}

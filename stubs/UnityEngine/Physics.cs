@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): plain physics, box and sphere colliders answering rays and overlaps, bodies moved by velocity and gravity, trigger entry.
+// Stand-in for the Unity engine (UnityEngine): plain physics, box and sphere colliders answering rays and overlaps, bodies moved by velocity and gravity and stopped by solid colliders, trigger entry.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -212,7 +212,7 @@ namespace UnityEngine
                 {
                     body.velocity += gravity * delta;
                 }
-                body.transform.position += body.velocity * delta;
+                Move(body, body.velocity * delta);
             }
             List<Collider> colliders = Colliders(~0).ToList();
             HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
@@ -235,6 +235,45 @@ namespace UnityEngine
             }
             touching.Clear();
             touching.UnionWith(now);
+        }
+
+        // Contacts, as Unity's solver gives them to a body with a solid collider: axis by axis, it stops against the solid colliders
+        // it was not already inside, and loses its velocity along that axis.
+        static void Move(Rigidbody body, Vector3 step)
+        {
+            Collider own = body.GetComponents<Collider>().FirstOrDefault(c => c.enabled && !c.isTrigger);
+            if (own == null)
+            {
+                body.transform.position += step;
+                return;
+            }
+            List<Collider> solids = Colliders(~0).Where(c => !c.isTrigger && c.attachedRigidbody != body).ToList();
+            foreach (Vector3 axis in new[] { Vector3.right, Vector3.up, Vector3.forward })
+            {
+                float along = Vector3.Dot(step, axis);
+                if (along == 0f)
+                {
+                    continue;
+                }
+                List<Collider> inside = solids.Where(c => Penetrates(own.bounds, c.bounds)).ToList();
+                body.transform.position += axis * along;
+                foreach (Collider solid in solids.Where(c => !inside.Contains(c)))
+                {
+                    Bounds a = own.bounds, b = solid.bounds;
+                    if (Penetrates(a, b))
+                    {
+                        body.transform.position += axis * (along > 0f ? Vector3.Dot(b.min - a.max, axis) : Vector3.Dot(b.max - a.min, axis));
+                        body.velocity -= axis * Vector3.Dot(body.velocity, axis);
+                    }
+                }
+            }
+        }
+
+        static bool Penetrates(Bounds a, Bounds b)
+        {
+            Vector3 a0 = a.min, a1 = a.max, b0 = b.min, b1 = b.max;
+            return Mathf.Min(a1.x, b1.x) - Mathf.Max(a0.x, b0.x) > 0.001f && Mathf.Min(a1.y, b1.y) - Mathf.Max(a0.y, b0.y) > 0.001f
+                && Mathf.Min(a1.z, b1.z) - Mathf.Max(a0.z, b0.z) > 0.001f;
         }
 
         internal static void Clear()

@@ -1,0 +1,111 @@
+using System.Linq;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+public class MovingTests : GameTest
+{
+    // A versus level of two players on this board (top row first, rows padded to 16 columns), its start countdown run; ThrowTests uses it too.
+    internal static CustomController[] StartLevel(string[] board, Vector3 player1, Vector3 player2)
+    {
+        LevelScene.Board = board.Select(r => r.PadRight(16, '.')).ToArray();
+        LevelScene.Spawns = new[] { player1, player2, new Vector3(0f, 7f, 0f), new Vector3(15f, 7f, 0f) };
+        LevelScene.Menus(2, 0, 0, 30, 1, "30");
+        PlayLevel();
+        Host.Frames(30);
+        return LevelScene.Players();
+    }
+
+    // Pad 0 pushes the stick right with RB for two frames: player 1 grabs the block there, or throws the one it holds.
+    internal static void GrabOrThrowRight()
+    {
+        Pads.SetAxis(0, "L_XAxis", 1f);
+        Pads.Press(0, "RB");
+        Host.Frames(2);
+        Pads.SetAxis(0, "L_XAxis", 0f);
+        Pads.Release(0, "RB");
+    }
+
+    [Fact]
+    public void APlayerRunsAlongARowJumpsBackOntoItAndAThrownBlockKnocksTheOtherAway()
+    {
+        // A black row at y 3 from x 1 to 14; player 1 stands on it at (2,4), a red block at (6,4), player 2 at (11,4), a green stop at (14,4).
+        CustomController[] players = StartLevel(new[] { "", "", "", "", "......R.......G", ".##############", "", "", "################" },
+            new Vector3(2f, 4f, 0f), new Vector3(11f, 4f, 0f));
+        Transform runner = players[0].transform;
+
+        Pads.SetAxis(0, "L_XAxis", 1f);
+        Host.Seconds(0.5f);
+        Pads.SetAxis(0, "L_XAxis", 0f);
+        Host.Seconds(0.3f);
+        Assert.InRange(runner.position.x, 4f, 5f);
+        Assert.Equal(4f, runner.position.y, 3);
+
+        float top = 0f;
+        Pads.Press(0, "A");
+        for (int i = 0; i < 150; i++)
+        {
+            Host.Frame();
+            top = Mathf.Max(top, runner.position.y);
+        }
+        Pads.Release(0, "A");
+        Assert.True(top > 6f);
+        Assert.Equal(4f, runner.position.y, 3);
+        Assert.True(players[0].isGrounded);
+
+        GrabOrThrowRight();
+        Host.Frames(40);
+        GrabOrThrowRight();
+        for (int i = 0; i < 60 && !players[1].isHurt; i++)
+        {
+            Host.Frame();
+        }
+        Host.Frames(6);
+        Assert.False(players[1].enabled);
+        Assert.True(players[1].transform.position.x > 12f);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void APlayerOnTheCellABlockIsPushedOntoIsShovedAlongThePush()
+    {
+        // Player 1 on a black ledge throws the red block beside it at (4,2) right: it lands at (10,2) against the reds at (11,2) and (11,1),
+        // three reds, and the match is pushed right; the red at (11,1) goes onto player 2 at (12,1).
+        CustomController[] players = StartLevel(new[] { "", "", "", "", "", "", "....R......R", "..###......R", "################" },
+            new Vector3(3f, 2f, 0f), new Vector3(12f, 1f, 0f));
+
+        GrabOrThrowRight();
+        Host.Frames(40);
+        GrabOrThrowRight();
+        Host.Seconds(2f);
+
+        GridManager grid = Singleton<GridManager>.Instance;
+        Assert.Equal(new[] { "Red", "Red", "Red" }, new[] { new Vector3(11f, 2f, 0f), new Vector3(12f, 2f, 0f), new Vector3(12f, 1f, 0f) }
+            .Select(p => grid.gridPoints[p].CubeItContains?.tag));
+        Assert.Equal(new Vector3(13f, 1f, 0f), players[1].transform.position);
+    }
+
+    [Fact]
+    public void APlayerJumpingBesideAWallSlidesOnItAndWallJumpsAway()
+    {
+        // A black column at x 6 from y 1 to 5; player 1 at (5,1) against it.
+        CustomController[] players = StartLevel(new[] { "", "", "", "......#", "......#", "......#", "......#", "......#", "################" },
+            new Vector3(5f, 1f, 0f), new Vector3(12f, 1f, 0f));
+        CustomController climber = players[0];
+
+        Pads.SetAxis(0, "L_XAxis", 1f);
+        Host.Frames(10);
+        Pads.Press(0, "A");
+        Host.Frames(2);
+        Pads.Release(0, "A");
+        Host.Frames(20);
+        Assert.True(climber.isGroundedWallRight);
+        Assert.Equal(5f, climber.transform.position.x, 3);
+
+        Pads.Press(0, "A");
+        Host.Frames(10);
+        Assert.True(climber.isWallJumpingRight);
+        Assert.True(climber.transform.position.x < 4.5f);
+        Assert.True(climber.GetComponent<Rigidbody>().velocity.y > 0f);
+    }
+}
