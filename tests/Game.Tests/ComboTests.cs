@@ -14,20 +14,6 @@ public class ComboTests : GameTest
         Host.Frames(30);
     }
 
-    // The player on pad grabs the block beside him (stick toward it and RB), then throws it the same way.
-    static void GrabAndThrow(int pad, float x)
-    {
-        for (int i = 0; i < 2; i++)
-        {
-            Pads.SetAxis(pad, "L_XAxis", x);
-            Pads.Press(pad, "RB");
-            Host.Frames(2);
-            Pads.SetAxis(pad, "L_XAxis", 0f);
-            Pads.Release(pad, "RB");
-            Host.Frames(i == 0 ? 40 : 30);
-        }
-    }
-
     static ComboMain[] Combos()
     {
         return ComboManager.Instance.listOfActiveCombos.ToArray();

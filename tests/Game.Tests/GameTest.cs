@@ -54,6 +54,25 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    /// The pad's stick pushed along x with RB for two frames: its player grabs the block on that side, or throws the held one that way.
+    protected static void GrabOrThrow(int pad, float x)
+    {
+        Pads.SetAxis(pad, "L_XAxis", x);
+        Pads.Press(pad, "RB");
+        Host.Frames(2);
+        Pads.SetAxis(pad, "L_XAxis", 0f);
+        Pads.Release(pad, "RB");
+    }
+
+    /// The pad's player grabs the block on that side, then throws it the same way, and the block lands.
+    protected static void GrabAndThrow(int pad, float x)
+    {
+        GrabOrThrow(pad, x);
+        Host.Frames(40);
+        GrabOrThrow(pad, x);
+        Host.Frames(30);
+    }
+
     public void Dispose()
     {
         Host.Reset(saveFolder);

@@ -16,16 +16,6 @@ public class MovingTests : GameTest
         return LevelScene.Players();
     }
 
-    // Pad 0 pushes the stick right with RB for two frames: player 1 grabs the block there, or throws the one it holds.
-    internal static void GrabOrThrowRight()
-    {
-        Pads.SetAxis(0, "L_XAxis", 1f);
-        Pads.Press(0, "RB");
-        Host.Frames(2);
-        Pads.SetAxis(0, "L_XAxis", 0f);
-        Pads.Release(0, "RB");
-    }
-
     [Fact]
     public void APlayerRunsAlongARowJumpsBackOntoItAndAThrownBlockKnocksTheOtherAway()
     {
@@ -53,9 +43,9 @@ public class MovingTests : GameTest
         Assert.Equal(4f, runner.position.y, 3);
         Assert.True(players[0].isGrounded);
 
-        GrabOrThrowRight();
+        GrabOrThrow(0, 1f);
         Host.Frames(40);
-        GrabOrThrowRight();
+        GrabOrThrow(0, 1f);
         for (int i = 0; i < 60 && !players[1].isHurt; i++)
         {
             Host.Frame();
@@ -74,9 +64,9 @@ public class MovingTests : GameTest
         CustomController[] players = StartLevel(new[] { "", "", "", "", "", "", "....R......R", "..###......R", "################" },
             new Vector3(3f, 2f, 0f), new Vector3(12f, 1f, 0f));
 
-        GrabOrThrowRight();
+        GrabOrThrow(0, 1f);
         Host.Frames(40);
-        GrabOrThrowRight();
+        GrabOrThrow(0, 1f);
         Host.Seconds(2f);
 
         GridManager grid = Singleton<GridManager>.Instance;

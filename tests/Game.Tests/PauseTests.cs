@@ -28,28 +28,18 @@ public class PauseTests : GameTest
         Host.Frames(frames);
     }
 
-    // Player 1's stick right with RB for two frames: grabs the block on its right, or throws the held one.
-    static void Act()
-    {
-        Pads.SetAxis(0, "L_XAxis", 1f);
-        Pads.Press(0, "RB");
-        Host.Frames(2);
-        Pads.SetAxis(0, "L_XAxis", 0f);
-        Pads.Release(0, "RB");
-    }
-
     [Fact]
     public void PauseHoldsTimerAndThrowsUntilResumeAndQuitLoadsLevelSelection()
     {
         LevelScene.Menus(2, 0, 0, 60, 1, "Easy");
         PlayLevel();
-        Act();
+        GrabOrThrow(0, 1f);
         Host.Frames(40);
         while (Timer() != "0:50")
         {
             Host.Frame();
         }
-        Act();
+        GrabOrThrow(0, 1f);
         Host.Frames(6);
         Tap(1, "PausePlayer", 0);
         Assert.True(Paused());
@@ -88,9 +78,9 @@ public class PauseTests : GameTest
     {
         LevelScene.Menus(2, 0, 1, 3, 2, "Easy");
         PlayLevel();
-        Act();
+        GrabOrThrow(0, 1f);
         Host.Frames(40);
-        Act();
+        GrabOrThrow(0, 1f);
         for (int i = 0; i < 1200 && !RoundEndManager.Instance.doinIt; i++)
         {
             Host.Frame();

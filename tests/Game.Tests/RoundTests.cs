@@ -22,14 +22,10 @@ public class RoundTests : GameTest
         Host.Frames(30);
     }
 
-    // Player 1's stick to one side with RB for two frames: grabs the block there, or throws the held one that way.
+    // Player 1 grabs the block on one side, or throws the held one that way, and the block settles.
     static void Act(float x)
     {
-        Pads.SetAxis(0, "L_XAxis", x);
-        Pads.Press(0, "RB");
-        Host.Frames(2);
-        Pads.SetAxis(0, "L_XAxis", 0f);
-        Pads.Release(0, "RB");
+        GrabOrThrow(0, x);
         Host.Frames(40);
     }
 

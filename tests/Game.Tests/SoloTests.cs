@@ -7,21 +7,6 @@ public class SoloTests : GameTest
 {
     static float Line => SinglePlayerManager.Instance.TimerCurrent;
 
-    // A pad held for some frames: the stick on x and RB (grab, then throw).
-    static void Hold(int pad, float x, int frames)
-    {
-        Pads.SetAxis(pad, "L_XAxis", x);
-        if (x != 0) Pads.Press(pad, "RB"); else Pads.Release(pad, "RB");
-        Host.Frames(frames);
-    }
-
-    // The player grabs the red block beside it and throws it the same way, against two reds: a combo of three.
-    static void GrabAndThrow(int pad, float x)
-    {
-        Hold(pad, x, 2); Hold(pad, 0, 40);
-        Hold(pad, x, 2); Hold(pad, 0, 30);
-    }
-
     // No play until the line is full and the end panel has shown the score and moved the star.
     static SoloEndPanel PlayToEnd()
     {
@@ -40,9 +25,11 @@ public class SoloTests : GameTest
         Host.Frames(30);
         Assert.True(Line > 0);
 
-        Hold(0, 1, 2); Hold(0, 0, 40);
+        GrabOrThrow(0, 1f);
+        Host.Frames(40);
         float beforeThrow = Line;
-        Hold(0, 1, 2); Hold(0, 0, 60);
+        GrabOrThrow(0, 1f);
+        Host.Frames(60);
         Assert.True(Line < beforeThrow, "the block added pushes the line back");
 
         while (PlayerStats.Instance.playersStats[0].ComboCount == 0) Host.Frame();

@@ -15,13 +15,13 @@ public class ThrowTests : GameTest
         Shoot shoot = player.GetComponent<Shoot>();
         TargetAiming aim = player.GetComponent<TargetAiming>();
 
-        MovingTests.GrabOrThrowRight();
+        GrabOrThrow(0, 1f);
         Host.Frames(40);
         Assert.Same(red.gameObject, shoot.inventory.Single());
         Assert.Null(grid.gridPoints[new Vector3(13f, 1f, 0f)].CubeItContains);
         Assert.Equal("Red", aim.TargetNear.GetComponent<SpriteRenderer>().sprite.name);
 
-        MovingTests.GrabOrThrowRight();
+        GrabOrThrow(0, 1f);
         MoveThrow flight = red.GetComponent<MoveThrow>();
         for (int i = 0; i < 30 && !flight.enabled; i++)
         {
