@@ -415,6 +415,7 @@ public class CharacterSelection : MonoBehaviour
         // The "0" placeholders are removed so that selectedPlayers holds only confirmed player
         // numbers when the scene loads.
         RemoveZeros();
+        PlayerManager.newPlayers.Sort((a, b) => a.GetComponent<CustomController>().playerInt.CompareTo(b.GetComponent<CustomController>().playerInt));
         if (PlayerDataLocal.modePick == 1)
             LoadingScreen.Instance.StartCoroutine("LoadLevelScreen", "SoloSelection");
         else

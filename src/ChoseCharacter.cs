@@ -88,8 +88,8 @@ public class ChoseCharacter : MonoBehaviour {
 		int newChoice=_currentChoice+side;
 		newChoice=NormalizeChoice(newChoice);
 		
-		// Skips characters already in charactersPick; if every character is taken this loop never
-		// ends.
+		// Skips characters other players have in charactersPick; if every character is taken this
+		// loop never ends.
 		while(CheckIfInstanciated(newChoice)){
 			newChoice=NormalizeChoice(newChoice+side);
 		}
@@ -131,7 +131,7 @@ public class ChoseCharacter : MonoBehaviour {
 
 	bool CheckIfInstanciated(int character){
 		// Reads exactly four pick slots, so charactersPick needs at least four entries.
-		if(PlayerDataLocal.charactersPick[0]==character||PlayerDataLocal.charactersPick[1]==character||PlayerDataLocal.charactersPick[2]==character || PlayerDataLocal.charactersPick[3]==character){return true;}
+		if(PlayerDataLocal.charactersPick[playerNb-1]!=character && (PlayerDataLocal.charactersPick[0]==character||PlayerDataLocal.charactersPick[1]==character||PlayerDataLocal.charactersPick[2]==character || PlayerDataLocal.charactersPick[3]==character)){return true;}
 		return false;
 	}
 	

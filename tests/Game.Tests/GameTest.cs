@@ -22,8 +22,8 @@ public abstract class GameTest : IDisposable
         Pads.Reset();
         SteamAPI.Reset("Tester");
         NewRun();
-        LevelScene.Board = board;
-        LevelScene.Spawns = spawns;
+        LevelScene.Board = (string[])board.Clone();
+        LevelScene.Spawns = (Vector3[])spawns.Clone();
     }
 
     /// The example's level (LevelScene), loaded as the menus leave it (LevelScene.Menus), with its start countdown run.
