@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): the player loop that runs the scripts' messages, coroutines, invokes, destruction, copies and scene loads.
+// Stand-in for the Unity engine (UnityEngine): the player loop that runs the scripts' messages, coroutines, destruction, copies and scene loads.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,28 +11,17 @@ namespace UnityEngine
     {
         internal enum Phase
         {
-            Fixed,
             Update,
             EndOfFrame
         }
 
-        internal class Invocation
-        {
-            internal MonoBehaviour owner;
-            internal string methodName;
-            internal float time;
-            internal float repeat;
-        }
-
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly List<Behaviour> pendingStarts = new List<Behaviour>();
         internal static readonly List<Object> pendingDestroys = new List<Object>();
         internal static readonly List<KeyValuePair<Object, float>> delayedDestroys = new List<KeyValuePair<Object, float>>();
         internal static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
         internal static int building;
-        internal static int fixedStep;
         internal static bool inFixedStep;
         static float fixedAccumulator;
         static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
@@ -293,7 +282,6 @@ namespace UnityEngine
                 }
                 coroutine.waitingOn = current;
                 coroutine.yieldFrame = Time.frameCount;
-                coroutine.yieldFixedStep = fixedStep;
                 coroutine.yieldedAtEnd = currentPhase == Phase.EndOfFrame;
                 WaitForSeconds wait = current as WaitForSeconds;
                 coroutine.resumeTime = wait == null ? 0f : Time.time + wait.seconds;
@@ -309,10 +297,6 @@ namespace UnityEngine
             if (waiting is WaitForEndOfFrame)
             {
                 return phase == Phase.EndOfFrame && (!coroutine.yieldedAtEnd || Time.frameCount > coroutine.yieldFrame);
-            }
-            if (waiting is WaitForFixedUpdate)
-            {
-                return phase == Phase.Fixed && fixedStep > coroutine.yieldFixedStep;
             }
             if (phase != Phase.Update || Time.frameCount <= coroutine.yieldFrame)
             {
@@ -353,29 +337,6 @@ namespace UnityEngine
                 }
             }
             currentPhase = Phase.Update;
-        }
-
-        static void RunInvokes()
-        {
-            foreach (Invocation invocation in invokes.ToList())
-            {
-                if (invocation.owner.destroyed)
-                {
-                    invokes.Remove(invocation);
-                }
-                else if (Time.time >= invocation.time && invokes.Contains(invocation))
-                {
-                    if (invocation.repeat > 0f)
-                    {
-                        invocation.time += invocation.repeat;
-                    }
-                    else
-                    {
-                        invokes.Remove(invocation);
-                    }
-                    Call(invocation.owner, invocation.methodName, null);
-                }
-            }
         }
 
         internal static void Destroy(Object obj, float delay)
@@ -455,7 +416,6 @@ namespace UnityEngine
             }
             component.destroyed = true;
             StopCoroutines(c => c.owner == component);
-            invokes.RemoveAll(i => i.owner == component);
         }
 
         static void RunDestroys()
@@ -687,17 +647,14 @@ namespace UnityEngine
             while (fixedAccumulator >= Time.fixedDeltaTime - 1e-5f)
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
-                fixedStep++;
                 inFixedStep = true;
                 RunStarts();
                 Broadcast("FixedUpdate");
                 Physics.Step(Time.fixedDeltaTime);
-                RunCoroutines(Phase.Fixed);
                 inFixedStep = false;
             }
             RunStarts();
             Broadcast("Update");
-            RunInvokes();
             RunCoroutines(Phase.Update);
             Broadcast("LateUpdate");
             RunCoroutines(Phase.EndOfFrame);
@@ -723,13 +680,11 @@ namespace UnityEngine
             }
             objects.Clear();
             coroutines.Clear();
-            invokes.Clear();
             pendingStarts.Clear();
             pendingDestroys.Clear();
             delayedDestroys.Clear();
             loads.Clear();
             building = 0;
-            fixedStep = 0;
             fixedAccumulator = 0f;
             inFixedStep = false;
         }
@@ -747,7 +702,6 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingOn;
         internal int yieldFrame;
-        internal int yieldFixedStep;
         internal bool yieldedAtEnd;
         internal float resumeTime;
         internal bool done;
@@ -764,10 +718,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
     {
     }
 

@@ -99,11 +99,6 @@ namespace UnityEngine
             return Engine.Clone(original, parent, null, null);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Engine.Clone(original, null, null, null);
-        }
-
         public static Object FindObjectOfType(Type type)
         {
             return Engine.FindObjects(type).FirstOrDefault();
@@ -232,19 +227,9 @@ namespace UnityEngine
             return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             return GetComponentsInChildren<T>().FirstOrDefault();
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return transform.Walk(false).Select(t => t.gameObject.GetComponent(type)).FirstOrDefault(c => c != null);
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -315,11 +300,6 @@ namespace UnityEngine
             return Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
 
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             return FindGameObjectsWithTag(tag).FirstOrDefault();
@@ -378,19 +358,9 @@ namespace UnityEngine
             return gameObject.GetComponents<T>();
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            return gameObject.GetComponents(type);
-        }
-
         public T GetComponentInChildren<T>()
         {
             return gameObject.GetComponentInChildren<T>();
-        }
-
-        public Component GetComponentInChildren(Type type)
-        {
-            return gameObject.GetComponentInChildren(type);
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -444,10 +414,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled
-        {
-            get { return live; }
-        }
     }
 
     public class MonoBehaviour : Behaviour
@@ -488,35 +454,6 @@ namespace UnityEngine
             Engine.StopCoroutines(c => c.owner == this);
         }
 
-        public void Invoke(string methodName, float time)
-        {
-            Engine.invokes.Add(new Engine.Invocation { owner = this, methodName = methodName, time = Time.time + time, repeat = -1f });
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.invokes.Add(new Engine.Invocation { owner = this, methodName = methodName, time = Time.time + time, repeat = repeatRate });
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.invokes.RemoveAll(i => i.owner == this);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.invokes.RemoveAll(i => i.owner == this && i.methodName == methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.invokes.Any(i => i.owner == this && i.methodName == methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

@@ -7,7 +7,6 @@ namespace UnityEngine
     public enum ForceMode
     {
         Force,
-        Acceleration,
         Impulse,
         VelocityChange
     }
@@ -96,7 +95,6 @@ namespace UnityEngine
         public Vector3 velocity;
         public bool useGravity = true;
         public bool isKinematic;
-        public float mass = 1f;
 
         public void AddForce(Vector3 force)
         {
@@ -110,39 +108,13 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            switch (mode)
-            {
-                case ForceMode.Force:
-                    velocity += force / mass * Time.fixedDeltaTime;
-                    break;
-                case ForceMode.Acceleration:
-                    velocity += force * Time.fixedDeltaTime;
-                    break;
-                case ForceMode.Impulse:
-                    velocity += force / mass;
-                    break;
-                default:
-                    velocity += force;
-                    break;
-            }
+            velocity += mode == ForceMode.Force ? force * Time.fixedDeltaTime : force;
         }
     }
 
     public struct RaycastHit
     {
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
         public Collider collider { get; internal set; }
-
-        public Transform transform
-        {
-            get { return collider == null ? null : collider.transform; }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider == null ? null : collider.attachedRigidbody; }
-        }
     }
 
     public static class Physics
@@ -187,7 +159,7 @@ namespace UnityEngine
                 {
                     nearest = distance;
                     found = true;
-                    hitInfo = new RaycastHit { collider = collider, distance = distance, point = ray.GetPoint(distance) };
+                    hitInfo = new RaycastHit { collider = collider };
                 }
             }
             return found;

@@ -11,8 +11,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
-        public Rect rect;
     }
 
     public class Font : Object
@@ -38,7 +36,6 @@ namespace UnityEngine
     {
         public Color color = Color.white;
         public Vector2 mainTextureScale = new Vector2(1f, 1f);
-        public Shader shader;
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
         public Material(Material source)
@@ -46,13 +43,11 @@ namespace UnityEngine
             name = source.name;
             color = source.color;
             mainTextureScale = source.mainTextureScale;
-            shader = source.shader;
             colors = new Dictionary<string, Color>(source.colors);
         }
 
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
 
         public void SetColor(string propertyName, Color value)
@@ -115,8 +110,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
     }
 
     public class TrailRenderer : Renderer
@@ -131,7 +124,6 @@ namespace UnityEngine
         public float endWidth = 1f;
         public Color startColor = Color.white;
         public Color endColor = Color.white;
-        public bool useWorldSpace = true;
 
         public void SetVertexCount(int count)
         {
@@ -141,11 +133,6 @@ namespace UnityEngine
         public void SetPosition(int index, Vector3 position)
         {
             positions[index] = position;
-        }
-
-        public Vector3 GetPosition(int index)
-        {
-            return positions[index];
         }
 
         public void SetWidth(float start, float end)
@@ -176,18 +163,14 @@ namespace UnityEngine
         public Font font;
         public int fontSize;
         public FontStyle fontStyle;
-        public float characterSize = 1f;
     }
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
         public float[] layerCullDistances = new float[32];
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
-        public Color backgroundColor = Color.black;
 
         public static Camera main
         {
@@ -213,23 +196,16 @@ namespace UnityEngine
             get { return pixelWidth / pixelHeight; }
         }
 
-        float HalfHeight(float depth)
-        {
-            return orthographic ? orthographicSize : depth * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-        }
-
         public Vector3 ViewportToWorldPoint(Vector3 point)
         {
-            float half = HalfHeight(point.z);
-            Vector3 local = new Vector3((point.x * 2f - 1f) * half * aspect, (point.y * 2f - 1f) * half, point.z);
+            Vector3 local = new Vector3((point.x * 2f - 1f) * orthographicSize * aspect, (point.y * 2f - 1f) * orthographicSize, point.z);
             return transform.position + transform.rotation * local;
         }
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float half = HalfHeight(local.z);
-            return new Vector3(local.x / (half * aspect) * 0.5f + 0.5f, local.y / half * 0.5f + 0.5f, local.z);
+            return new Vector3(local.x / (orthographicSize * aspect) * 0.5f + 0.5f, local.y / orthographicSize * 0.5f + 0.5f, local.z);
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
@@ -248,16 +224,13 @@ namespace UnityEngine
     {
         public struct Particle
         {
-            public Vector3 position { get; set; }
             public float lifetime { get; set; }
         }
 
         public Color startColor = Color.white;
         public float startLifetime = 5f;
-        public float startSize = 1f;
         public int maxParticles = 1000;
         public bool enableEmission = true;
-        public bool playOnAwake = true;
         [NonSerialized] bool playing;
         [NonSerialized] List<Particle> particles = new List<Particle>();
 
@@ -302,14 +275,6 @@ namespace UnityEngine
             }
         }
 
-        public void Emit(int count)
-        {
-            for (int i = 0; i < count && particles.Count < maxParticles; i++)
-            {
-                particles.Add(new Particle { position = transform.position, lifetime = startLifetime });
-            }
-        }
-
         public int GetParticles(Particle[] destination)
         {
             int count = Math.Min(destination.Length, particles.Count);
@@ -329,30 +294,19 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal string state;
-
-        public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
-
-        public bool IsName(string name)
-        {
-            return state == name;
-        }
     }
 
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-        public float speed = 1f;
         [NonSerialized] public string currentState = "";
-        [NonSerialized] float stateStart;
         [NonSerialized] public readonly HashSet<string> triggers = new HashSet<string>();
         [NonSerialized] public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         public void Play(string stateName)
         {
             currentState = stateName;
-            stateStart = Time.time;
         }
 
         public void Play(string stateName, int layer)
@@ -370,28 +324,7 @@ namespace UnityEngine
             triggers.Add(name);
         }
 
-        public void ResetTrigger(string name)
-        {
-            triggers.Remove(name);
-        }
-
         public void SetBool(string name, bool value)
-        {
-            parameters[name] = value;
-        }
-
-        public bool GetBool(string name)
-        {
-            object value;
-            return parameters.TryGetValue(name, out value) && (bool)value;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            parameters[name] = value;
-        }
-
-        public void SetInteger(string name, int value)
         {
             parameters[name] = value;
         }
@@ -402,7 +335,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { state = currentState, normalizedTime = (Time.time - stateStart) * speed };
+            return new AnimatorStateInfo();
         }
     }
 
@@ -414,10 +347,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
-        public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         [NonSerialized] bool playing;
         [NonSerialized] float playStart;
@@ -436,15 +366,6 @@ namespace UnityEngine
         public void Stop()
         {
             playing = false;
-        }
-
-        public void Pause()
-        {
-            playing = false;
-        }
-
-        public void PlayOneShot(AudioClip oneShot)
-        {
         }
     }
 
@@ -502,15 +423,6 @@ namespace UnityEngine.SceneManagement
 {
     public static class SceneManager
     {
-        public static void LoadScene(string sceneName)
-        {
-            Application.LoadLevel(sceneName);
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            Application.LoadLevel(sceneBuildIndex);
-        }
     }
 }
 

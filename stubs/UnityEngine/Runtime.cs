@@ -103,16 +103,10 @@ namespace UnityEngine
     public static class Input
     {
         internal static readonly Dictionary<KeyCode, int> held = new Dictionary<KeyCode, int>();
-        internal static readonly Dictionary<KeyCode, int> released = new Dictionary<KeyCode, int>();
 
         public static bool anyKeyDown
         {
             get { return held.Keys.Any(GetKeyDown); }
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return held.ContainsKey(key);
         }
 
         public static bool GetKeyDown(KeyCode key)
@@ -120,19 +114,12 @@ namespace UnityEngine
             int frame;
             return held.TryGetValue(key, out frame) && frame == Time.frameCount;
         }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            int frame;
-            return released.TryGetValue(key, out frame) && frame == Time.frameCount;
-        }
     }
 
     public struct Resolution
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     public static class Screen
@@ -144,7 +131,7 @@ namespace UnityEngine
 
         public static Resolution currentResolution
         {
-            get { return new Resolution { width = width, height = height, refreshRate = 60 }; }
+            get { return new Resolution { width = width, height = height }; }
         }
 
         public static void SetResolution(int width, int height, bool fullscreen)
@@ -217,31 +204,9 @@ namespace UnityEngine
             return Values.ContainsKey(key);
         }
 
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-        }
-
-        public static string GetString(string key, string defaultValue = "")
-        {
-            string value;
-            return Values.TryGetValue(key, out value) ? value : defaultValue;
-        }
-
         public static void SetString(string key, string value)
         {
             Values[key] = value;
-        }
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            string value;
-            return Values.TryGetValue(key, out value) ? int.Parse(value) : defaultValue;
-        }
-
-        public static void SetInt(string key, int value)
-        {
-            Values[key] = value.ToString();
         }
 
         public static void Save()
@@ -271,7 +236,6 @@ namespace UnityEngine
             Time.timeScale = 1f;
             Time.fixedDeltaTime = 0.02f;
             Input.held.Clear();
-            Input.released.Clear();
             Application.persistentDataPath = persistentDataPath;
             Application.loadedLevelName = "";
             Application.loadedLevel = -1;
@@ -291,7 +255,7 @@ namespace UnityEngine
         {
             Screen.width = width;
             Screen.height = height;
-            Screen.resolutions = modes.Select(m => new Resolution { width = (int)m.x, height = (int)m.y, refreshRate = 60 }).ToArray();
+            Screen.resolutions = modes.Select(m => new Resolution { width = (int)m.x, height = (int)m.y }).ToArray();
         }
 
         public static void Build(Action build)
@@ -347,10 +311,7 @@ namespace UnityEngine
 
         public static void Release(KeyCode key)
         {
-            if (Input.held.Remove(key))
-            {
-                Input.released[key] = Time.frameCount + 1;
-            }
+            Input.held.Remove(key);
         }
     }
 }
