@@ -26,7 +26,7 @@ public abstract class GameTest : IDisposable
         LevelScene.Spawns = (Vector3[])spawns.Clone();
     }
 
-    /// The example's level (LevelScene), loaded as the menus leave it (LevelScene.Menus), with its start countdown run.
+    /// The example's level (LevelScene), loaded as the menus leave it (LevelScene.Menus); alsoBuild adds to its scene while it is built.
     protected static void PlayLevel(Action<string> alsoBuild = null)
     {
         Host.scenes.Add(LevelScene.Name);
