@@ -3,6 +3,7 @@ using UnityEngine;
 public class MainMenu : MonoBehaviour {
 
 	public GameObject menu;
+	public SelectOption startMenu;
 
 
     void Update()
@@ -23,7 +24,10 @@ public class MainMenu : MonoBehaviour {
 
     public void OpenOptions()
     {
-        
+        ResumeGame();
+        startMenu.gameLogo.SetActive(false);
+        startMenu.menuPages[1].SetActive(true);
+        startMenu.menuPages[0].SetActive(false);
     }
 
     public void Quit()

@@ -484,6 +484,7 @@ public class OptionsMenuSelection : MonoBehaviour {
     {
     
         UpdateLanguage ();
+        GameSave.Save ();
 
         Singleton<SoundManager>.Instance.StartSound (Singleton<SoundManager>.Instance.confirmSound);
     

@@ -28,8 +28,8 @@ public class OptionsTests : GameTest
     }
 
     // The options screen: a panel (slid by OpenGameOptions) holding the menu, its seven rows and the leave dialog; a titled text
-    // (inactive) beside it. No camera aspect is set.
-    void BuildOptions()
+    // (inactive) beside it. No camera aspect is set. From the main menu, the start page and the Escape panel are shown instead.
+    void BuildOptions(bool fromMainMenu = false)
     {
         Host.Build(() =>
         {
@@ -51,7 +51,20 @@ public class OptionsTests : GameTest
             menu.options = rows;
             menu.isGameOptions = true;
             menu.startMenu = new GameObject("StartMenu");
-            menu.startMenu.SetActive(false);
+            menu.startMenu.SetActive(fromMainMenu);
+            if (fromMainMenu)
+            {
+                SelectOption start = menu.startMenu.AddComponent<SelectOption>();
+                start.gameLogo = new GameObject("Logo");
+                start.menuPages = new[] { menu.startMenu, optionsScreen };
+                start.allOptions = new[] { Child(menu.startMenu, "Versus", typeof(TextMesh)).GetComponent<TextMesh>() };
+                Child(start.allOptions[0].gameObject, "Marker");
+                MainMenu mainMenu = new GameObject("Menu").AddComponent<MainMenu>();
+                mainMenu.menu = new GameObject("EscapePanel");
+                mainMenu.menu.SetActive(false);
+                mainMenu.startMenu = start;
+                optionsScreen.SetActive(false);
+            }
             menu.confirmMenu = Child(root, "Confirm");
             menu.confirmMenu.SetActive(false);
             root.AddComponent<OpenGameOptions>().gameOptions = rows;
@@ -161,22 +174,42 @@ public class OptionsTests : GameTest
     }
 
     [Fact]
-    public void TextsShowTheLanguageSetAndFollowTheOptionsLanguageRow()
+    public void OptionsOpenFromTheMainMenuAndTheLanguageRowIsAppliedAndSaved()
     {
-        BuildOptions();
+        BuildOptions(true);
         Host.Build(() => new GameObject("LanguageSwitch").AddComponent<LanguageSwitch>().french = true);
         Host.Frame();
+        Host.Press(KeyCode.Escape);
+        Host.Frame();
+        Host.Release(KeyCode.Escape);
+        MainMenu mainMenu = Object.FindObjectOfType<MainMenu>();
+        mainMenu.OpenOptions();
+        Host.Frame();
+        Assert.False(mainMenu.menu.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(optionsScreen.activeSelf);
+        Assert.False(menu.startMenu.activeSelf);
         title.gameObject.SetActive(true);
         Host.Frame();
         Assert.Equal("Meilleurs scores", title.text);
 
         Step("MoveVertical", -1f, 3);
         Step("MoveHorizontal", -1f);
-        Assert.Equal("Turkish", Row(3));
+        Assert.Equal("Turc", Row(3));
         Tap("Confirm");
         Assert.Equal("Turkish", PlayerData.languageValue);
         Assert.Equal("En yüksek skorlar", title.text);
         Assert.Equal("Tam ekran", Row(2));
+        Leave("Cancel");
+        Assert.True(menu.startMenu.activeSelf);
+        Assert.False(optionsScreen.activeSelf);
+
+        Host.Reset(saveFolder);
+        NewRun();
+        BuildOptions();
+        title.gameObject.SetActive(true);
+        Host.Frame();
+        Assert.Equal("En yüksek skorlar", title.text);
         Assert.Empty(Host.errors);
     }
 
