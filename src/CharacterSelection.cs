@@ -153,14 +153,16 @@ public class CharacterSelection : MonoBehaviour
             playerInputStack.RemoveAt(0);
             return;
         }
-        // The pick is recorded before the spawned-instance check.
+        // A player who has a character and picks another gets the new one in place of the old.
+        if (PlayerManager.Instance.playersInstance[playerNumber - 1] != null)
+        {
+            PlayerManager.newPlayers.Remove(PlayerManager.Instance.allCharacters[PlayerDataLocal.charactersPick[playerNumber - 1]]);
+            Destroy(PlayerManager.Instance.playersInstance[playerNumber - 1]);
+            numberOfPlayers--;
+        }
         PlayerDataLocal.charactersPick[playerNumber - 1] = ChoseCharacter.selectedIndexes[playerNumber - 1];
 
         // spawn le perso dans la liste manager choisi
-        if (PlayerManager.Instance.playersInstance[playerNumber - 1] != null)
-        {
-            return;
-        }
 
         AdjustPlayerSettings(playerNumber);
 
@@ -361,9 +363,8 @@ public class CharacterSelection : MonoBehaviour
                 selectBG[playerNumber - 1].SetActive(false);
 
                 numberOfPlayers--;
-                // The prefab is removed by the character index shown now, which may not be the one
-                // that was spawned.
-                PlayerManager.newPlayers.Remove(PlayerManager.Instance.allCharacters[ChoseCharacter.selectedIndexes[playerNumber - 1]]);
+                // The prefab removed is the one spawned, whatever the carousel shows now.
+                PlayerManager.newPlayers.Remove(PlayerManager.Instance.allCharacters[PlayerDataLocal.charactersPick[playerNumber - 1]]);
                 Destroy(PlayerManager.Instance.playersInstance[playerNumber - 1]);
                 PlayerManager.Instance.playersInstance[playerNumber - 1] = null;
                 MenuCubeManager.Instance.ResetBlocks(playerNumber - 1);

@@ -94,6 +94,15 @@ public class CharacterSelectionTests : GameTest
         Host.Frame();
     }
 
+    // The pad's carousel turned one character to the right.
+    static void Turn(int pad)
+    {
+        Pads.SetAxis(pad, "Move", 1f);
+        Host.Frame();
+        Pads.SetAxis(pad, "Move", 0f);
+        Host.Seconds(0.3f);
+    }
+
     // The example's throw: stick right, grab the block beside, then throw it right against the pair.
     static void ThrowRight(int pad)
     {
@@ -112,14 +121,14 @@ public class CharacterSelectionTests : GameTest
     {
         Host.Load(Scene);
         Host.Seconds(0.5f);
-        Pads.SetAxis(1, "Move", 1f);    // pad 2: from the second character to the third
-        Host.Frame();
-        Pads.SetAxis(1, "Move", 0f);
-        Host.Seconds(0.3f);
+        Turn(1);                        // pad 2: from the second character to the third
         Press(1, "Jump");               // pad 2 joins first, then pad 1 on the first character
         Press(0, "Jump");
         Host.Seconds(1f);
-        Assert.Equal(new[] { 0, 2, -1, -1 }, PlayerDataLocal.charactersPick);
+        Turn(0);                        // pad 1 turns to the second character and picks it in place of the first
+        Press(0, "Jump");
+        Host.Seconds(1f);
+        Assert.Equal(new[] { 1, 2, -1, -1 }, PlayerDataLocal.charactersPick);
         ThrowRight(0);
         ThrowRight(1);
         Host.Seconds(12f);              // the combos score (confirming both), the countdown and the loading screen
@@ -131,7 +140,7 @@ public class CharacterSelectionTests : GameTest
         CustomController[] players = LevelScene.Players();
         for (int i = 0; i < 2; i++)
         {
-            int pick = new[] { 0, 2 }[i];
+            int pick = new[] { 1, 2 }[i];
             Assert.Equal(LevelScene.CharacterNames[pick], players[i].playerName);
             Assert.Equal(LevelScene.Characters[pick].GetComponent<PlayerColor>().baseColor, PlayerColorsManager.Instance.playerColors[i].playerColorBase);
             float[] y = players.Take(2).Select(p => p.transform.position.y).ToArray();
@@ -145,7 +154,8 @@ public class CharacterSelectionTests : GameTest
         Assert.Empty(Host.errors);
     }
 
-    // A joined player's carousel stays on its own pick: joining again keeps the pick, and backing out takes off the character it spawned.
+    // A joined player's carousel stays on its own pick: joining again keeps the pick, and backing out, the carousel turned,
+    // takes off the character it spawned.
     [Fact]
     public void AJoinedPlayerKeepsItsPickUntilItBacksOut()
     {
@@ -157,6 +167,7 @@ public class CharacterSelectionTests : GameTest
         Host.Seconds(0.5f);
         Assert.Equal(new[] { 0, -1, -1, -1 }, PlayerDataLocal.charactersPick);
         Assert.Equal(new[] { LevelScene.Characters[0] }, PlayerManager.newPlayers);
+        Turn(0);
         Press(0, "CancelPlayer");
         Host.Seconds(0.5f);
         Assert.Empty(PlayerManager.newPlayers);
