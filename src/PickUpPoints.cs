@@ -64,6 +64,11 @@ public class PickUpPoints : MonoBehaviour
     private IEnumerator SeeIfPlayerCollect()
     {
         yield return new WaitForSeconds(0.1f);
+        // A coin already collected, by a player or a thrown block, stops looking for players.
+        if (isPickedUp)
+        {
+            yield break;
+        }
         // Layer 9 is treated as a player collider carrying a CustomController. The check repeats
         // every 0.1 s until a player is found. Each player in range is credited, so overlapping
         // players all score.
@@ -111,6 +116,9 @@ public class PickUpPoints : MonoBehaviour
 			}
 			yield return null;
 		}
+		if (isPickedUp) {
+			yield break;
+		}
 
 
         // Gravity and velocity are cleared before the collider is turned on, so the settled pickup
@@ -124,6 +132,7 @@ public class PickUpPoints : MonoBehaviour
     private void Despawn()
     {
         isPickedUp = true;
+        canHoming = false;
         particlesContinue.Stop();
         Visual.SetActive(false);
         GetComponent<Collider>().enabled = false;

@@ -60,6 +60,27 @@ public class ComboTests : GameTest
     }
 
     [Fact]
+    public void ACoinTakenByAThrownBlock_ScoresOnceForTheThrower()
+    {
+        LevelScene.Spawns[1] = new Vector3(14f, 1f, 0f);
+        Play(2, "................", "................", "................", "................", "................",
+            "................", "................", "...R.........R..", "################");
+        GameObject coin = Object.Instantiate(LevelScene.Coin, new Vector3(9f, 2.5f, 0f), Quaternion.identity) as GameObject;
+        coin.GetComponent<PickUpPoints>().pointValue = 3;
+        Host.Seconds(1.5f);
+        GrabAndThrow(1, -1f);
+        Host.Seconds(1f);
+        Assert.Equal(3, Score(2));
+
+        Pads.SetAxis(1, "L_XAxis", -1f);   // player 2 walks through where the coin was
+        Host.Seconds(1f);
+        Pads.SetAxis(1, "L_XAxis", 0f);
+        Host.Seconds(0.5f);
+        Assert.True(LevelScene.Players()[1].transform.position.x < 8f);
+        Assert.Equal(3, Score(2));
+    }
+
+    [Fact]
     public void ARedBlockLandedOnAnothersLiveCombo_StealsIt()
     {
         LevelScene.Spawns[1] = new Vector3(14f, 2f, 0f);
