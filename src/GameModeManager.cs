@@ -85,8 +85,8 @@ public class GameModeManager : Singleton<GameModeManager>
 
 	void SetDiffucltyMode()
 	{
-		// More than one player instance selects the Multi difficulties; otherwise Solo.
-		if(Singleton<PlayerManager>.Instance.playersInstance.Length > 1)
+		// More than one player left by the menus selects the Multi difficulties; otherwise Solo.
+		if(CharacterSelection.selectedPlayers.Count > 1)
 		{
 			// Any difficulty string other than these three leaves the previous value unchanged.
 			if(PlayerDataLocal.difficulty == "Easy")

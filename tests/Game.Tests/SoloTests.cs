@@ -64,6 +64,21 @@ public class SoloTests : GameTest
     }
 
     [Fact]
+    public void TheLineRunsOnTheSoloPresetOfItsDifficultyForOnePlayerAndOnTheMultiOneForTwo()
+    {
+        foreach ((int players, string difficulty, SingleDifficultyMode preset) in new[] { (1, "Easy", SingleDifficultyMode.Solo_Easy),
+            (1, "Normal", SingleDifficultyMode.Solo_Normal), (1, "Hard", SingleDifficultyMode.Solo_Hard), (2, "Hard", SingleDifficultyMode.Multi_Hard) })
+        {
+            LevelScene.Menus(players, 1, 2, 0, 1, difficulty);
+            PlayLevel();
+            Host.Frames(2);
+            Assert.Equal(preset, GameModeManager.Instance.LineTimeDifficultyChosen);
+            Assert.Equal(SinglePlayerManager.Instance.SinglePlayerPresets.Single(p => p.Difficulty == preset).TimerMax, SinglePlayerManager.Instance.TimerMax);
+        }
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void TheQKeyNeitherEmptiesTheLineNorFailsWithoutOne()
     {
         LevelScene.Menus(1, 1, 2, 0, 1, "Easy");
