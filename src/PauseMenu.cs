@@ -11,7 +11,7 @@ public class PauseMenu : MonoBehaviour
 {
     private bool paused; // pused or not
     private Transform[] allChildren; // all objects in the pauseMenu
-    private bool buttonV;
+    private List<Player> buttonV = new List<Player>();
     public GameObject[] menuObjects; // objects that are for the menu
     private int index;
     public Color selectedColor;
@@ -116,26 +116,26 @@ public class PauseMenu : MonoBehaviour
 
         foreach (Player _playerObject in allPlayers)
         {
-            // buttonV latches after one step and clears only when the stick returns to exactly
-            // zero, so holding the stick moves one item at a time. Up (positive) moves to the
-            // previous item and wraps to the last.
-            if (_playerObject.GetAxisRaw("Look") > 0.4f && !buttonV)
+            // buttonV latches each player after one step and clears them only when their own stick
+            // returns to exactly zero, so holding the stick moves one item at a time. Up (positive)
+            // moves to the previous item and wraps to the last.
+            if (_playerObject.GetAxisRaw("Look") > 0.4f && !buttonV.Contains(_playerObject))
             {
                 index--;
                 if (index < 0) index = menuObjects.Length - 1;
                 SelectMenuItem(index);
-                buttonV = true;
+                buttonV.Add(_playerObject);
             }
-            else if (_playerObject.GetAxisRaw("Look") < -0.4f && !buttonV)
+            else if (_playerObject.GetAxisRaw("Look") < -0.4f && !buttonV.Contains(_playerObject))
             {
                 index++;
                 if (index > (menuObjects.Length - 1)) index = 0;
                 SelectMenuItem(index);
-                buttonV = true;
+                buttonV.Add(_playerObject);
             }
             else if (_playerObject.GetAxisRaw("Look") == 0)
             {
-                buttonV = false;
+                buttonV.Remove(_playerObject);
             }
         }
     }

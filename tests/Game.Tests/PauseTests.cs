@@ -61,9 +61,14 @@ public class PauseTests : GameTest
         Host.Release(KeyCode.Escape);
         Host.Frames(30);
         Assert.True(Paused());
-        Pads.SetAxis(1, "Look", -1f);
-        Host.Frames(10);
-        Pads.SetAxis(1, "Look", 0f);
+        foreach (int item in new[] { 1, 0, 1 })   // player 2's stick held down for a second steps once, whatever pad 1 reads
+        {
+            Pads.SetAxis(1, "Look", -1f);
+            Host.Seconds(1f);
+            Pads.SetAxis(1, "Look", 0f);
+            Host.Frames(10);
+            Assert.Equal(item, LevelScene.Field<int>(Menu(), "index"));
+        }
         Tap(1, "Jump");
         Assert.True(Menu().confirmMenu.activeSelf);
         Tap(1, "Jump", 240);
