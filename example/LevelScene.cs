@@ -333,6 +333,16 @@ public static class LevelScene
         rounds.pointsText = Text("RoundPoints");
         rounds.worldInt = "1";
         rounds.levelInt = "1";
+        // The initials entry that a score ranking in its mode's table asks for at the game end.
+        rounds.highScoreInput = Root("HighScoreInput");
+        HighScoreNameInput initials = rounds.highScoreInput.AddComponent<HighScoreNameInput>();
+        initials.letterBox = new TextMesh[5];
+        for (int i = 0; i < 5; i++)
+        {
+            initials.letterBox[i] = Child(rounds.highScoreInput, "Letter" + i, typeof(TextMesh)).GetComponent<TextMesh>();
+            initials.letterBox[i].text = i < 4 ? "A" : "OK";
+        }
+        rounds.highScoreInput.SetActive(false);
 
         GameEndManager end = Manager<GameEndManager>();
         end.endGamePanel = Sprite("EndGamePanel");

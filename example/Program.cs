@@ -150,6 +150,10 @@ public static class Program
         {
             Console.WriteLine("  round over");
         }
+        if (rounds != null && rounds.highScoreInput.activeSelf)
+        {
+            Console.WriteLine("  high score! initials " + string.Concat(rounds.highScoreInput.GetComponent<HighScoreNameInput>().letterBox.Take(4).Select(b => b.text)) + " (the menus' pad: stick up or down steps a letter, Confirm goes to the next)");
+        }
         GameEndManager end = UnityEngine.Object.FindObjectOfType<GameEndManager>();
         if (end != null && end.isGame)
         {

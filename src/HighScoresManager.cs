@@ -10,8 +10,8 @@ using System.IO;
 /// </summary>
 public class HighScoresManager : Singleton<HighScoresManager>
 {
-    public static List<string> names = new List<string>();
-    public static List<int> scores = new List<int>();
+    public static List<string> names = new List<string>(PlayerData.highscoresNameValue);
+    public static List<int> scores = new List<int>(PlayerData.highscoresValue);
 
 
     public string nameToAdd;
@@ -115,6 +115,8 @@ public class HighScoresManager : Singleton<HighScoresManager>
     //test only
     void SetDefaultScores()
     {
+        names.Clear();
+        scores.Clear();
         //print test
         for (int i = 0; i < scoresText.Length; i++)
         {

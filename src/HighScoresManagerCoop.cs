@@ -10,8 +10,8 @@ using System.IO;
 /// </summary>
 public class HighScoresManagerCoop : Singleton<HighScoresManagerCoop>
 {
-    public static List<string> names = new List<string>();
-    public static List<int> scores = new List<int>();
+    public static List<string> names = new List<string>(PlayerData.highscoresNameCoopValue);
+    public static List<int> scores = new List<int>(PlayerData.highscoresCoopValue);
 
 
     public string nameToAdd;
@@ -93,6 +93,8 @@ public class HighScoresManagerCoop : Singleton<HighScoresManagerCoop>
     //test only
     public void SetDefaultScores()
     {
+        names.Clear();
+        scores.Clear();
         //print test
         for (int i = 0; i < scoresText.Length; i++)
         {

@@ -38,10 +38,10 @@ public abstract class GameTest : IDisposable
         Host.Load(LevelScene.Name);
     }
 
-    /// The game started again: its static values back to their first ones (PlayerData loads the save again).
+    /// The game started again: its static values back to their first ones (PlayerData loads the save again, first, as the others read it).
     protected static unsafe void NewRun()
     {
-        foreach (Type type in typeof(PlayerData).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition && !t.Name.Contains("<")))
+        foreach (Type type in typeof(PlayerData).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition && !t.Name.Contains("<")).OrderBy(t => t != typeof(PlayerData)))
         {
             foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => !f.IsLiteral && !f.IsInitOnly))
             {
@@ -71,6 +71,26 @@ public abstract class GameTest : IDisposable
         Host.Frames(40);
         GrabOrThrow(pad, x);
         Host.Frames(30);
+    }
+
+    /// The initials that a score ranking in its table asks for at the game end, each letter stepped up from A with the
+    /// menus' stick, then confirmed.
+    protected static void Enter(string name)
+    {
+        foreach (char letter in name)
+        {
+            for (int i = 0; i < letter - 'A'; i++)
+            {
+                Pads.SetAxis(Pads.SystemPlayer, "MoveVertical", 1f);
+                Host.Frame();
+                Pads.SetAxis(Pads.SystemPlayer, "MoveVertical", 0f);
+                Host.Seconds(0.2f);
+            }
+            Pads.Press(Pads.SystemPlayer, "Confirm");
+            Host.Frame();
+            Pads.Release(Pads.SystemPlayer, "Confirm");
+            Host.Frame();
+        }
     }
 
     public void Dispose()

@@ -59,39 +59,12 @@ public class HighScoreTests : GameTest
     void PlayToEnd(int players, int points)
     {
         LevelScene.Menus(players, 1, 2, 0, 1, "Easy");
-        PlayLevel(name =>
-        {
-            input = new GameObject("HighScoreInput");
-            HighScoreNameInput names = input.AddComponent<HighScoreNameInput>();
-            names.letterBox = Enumerable.Range(0, 5).Select(i => new GameObject("Letter" + i).AddComponent<TextMesh>()).ToArray();
-            foreach (TextMesh box in names.letterBox) { box.transform.SetParent(input.transform); box.text = "A"; }
-            names.letterBox[4].text = "OK";
-            input.SetActive(false);
-            Object.FindObjectOfType<RoundEndManager>().highScoreInput = input;
-        });
+        PlayLevel();
+        input = RoundEndManager.Instance.highScoreInput;
         Host.Frames(30);
         for (int i = 0; i < players; i++) ScoreManager.Instance.scoreForPlayers[i] = points / players;
         ScoreManager.Instance.ScoreTotalPlayers = points;
         Host.Seconds(70, 0.05f);
-    }
-
-    // Each letter stepped up from A with the stick, then confirmed.
-    static void Enter(string name)
-    {
-        foreach (char letter in name)
-        {
-            for (int i = 0; i < letter - 'A'; i++)
-            {
-                Pads.SetAxis(Pads.SystemPlayer, "MoveVertical", 1f);
-                Host.Frame();
-                Pads.SetAxis(Pads.SystemPlayer, "MoveVertical", 0f);
-                Host.Seconds(0.2f);
-            }
-            Pads.Press(Pads.SystemPlayer, "Confirm");
-            Host.Frame();
-            Pads.Release(Pads.SystemPlayer, "Confirm");
-            Host.Frame();
-        }
     }
 
     [Fact]
@@ -112,6 +85,17 @@ public class HighScoreTests : GameTest
         Restart();
         Assert.Equal(new[] { "KIWI", "PLUMB", "FIGG", "ABCD", "LIME", "DATE", "PEAR", "YUZU", "NU77", "OKRA" }, Shown("Solo", "Name"));
         Assert.Equal(new[] { "20000", "14000", "10000", "9000", "8100", "7000", "5000", "4500", "4000", "2000" }, Shown("Solo", "Score"));
+
+        // Restarted again and straight to a level, the page not shown: a new top score goes above the saved table.
+        Host.Reset(saveFolder);
+        NewRun();
+        PlayToEnd(1, 30000);
+        Assert.True(input.activeSelf);
+        Enter("BEST");
+        Host.Frames(5);
+        Assert.True(SteamUserStats.GetAchievement("SOLO_MASTER"));
+        Restart();
+        Assert.Equal(new[] { "BEST", "KIWI", "PLUMB", "FIGG", "ABCD", "LIME", "DATE", "PEAR", "YUZU", "NU77" }, Shown("Solo", "Name"));
         Assert.Empty(Host.errors);
     }
 

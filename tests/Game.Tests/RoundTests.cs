@@ -69,6 +69,8 @@ public class RoundTests : GameTest
         Host.Frames(30);
         Act(-1f);
         Act(1f);
+        Until(() => RoundEndManager.Instance.highScoreInput.activeSelf);   // the winner's score ranks in this new save's empty table
+        Enter("AAAA");
         Until(() => GameEndManager.Instance.isGame);
         Host.Seconds(1f);
 

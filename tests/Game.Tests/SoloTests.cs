@@ -7,11 +7,13 @@ public class SoloTests : GameTest
 {
     static float Line => SinglePlayerManager.Instance.TimerCurrent;
 
-    // No play until the line is full and the end panel has shown the score and moved the star.
+    // No play until the line is full, the initials for the empty table of this new save, and the end panel has shown the score
+    // and moved the star.
     static SoloEndPanel PlayToEnd()
     {
         Host.Seconds(70, 0.05f);
         Assert.False(SinglePlayerManager.Instance.isActivated);
+        Enter("AAAA");
         Assert.True(GameEndManager.Instance.isGame);
         Host.Seconds(2);
         return Object.FindObjectOfType<SoloEndPanel>();

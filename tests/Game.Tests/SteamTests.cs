@@ -51,6 +51,7 @@ public class SteamTests : GameTest
         Host.Frames(30);
         ScoreManager.Instance.scoreForPlayers[0] = ScoreManager.Instance.ScoreTotalPlayers = 5000;
         Host.Seconds(70, 0.05f);
+        Enter("AAAA");   // the score ranks in this new save's empty table
         Assert.True(GameEndManager.Instance.isGame);
         LeaderboardEntry_t mine = SteamUserStats.DownloadLeaderboardEntries("SOLO_1_1_1", ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, 1, 10).Single();
         Assert.Equal(5000, mine.m_nScore);
@@ -98,6 +99,7 @@ public class SteamTests : GameTest
         LevelScene.Menus(2, 0, 2, 0, 1, "Easy");
         PlayLevel();
         Host.Seconds(80, 0.05f);
+        Enter("AAAA");
         Assert.True(GameEndManager.Instance.isGame);
         Assert.Equal(100, SteamUserStats.GetStat("MULTI_GAMES_PLAYED"));
         Assert.True(SteamUserStats.GetAchievement("HUNDRED_GAMES"));
