@@ -92,9 +92,19 @@ namespace UnityEngine
             }
         }
 
+        // A box of the transform's scale; a text's is as wide as its characters, a fixed advance each, scaled by the text's size.
         public Bounds bounds
         {
-            get { return new Bounds(transform.position, transform.lossyScale); }
+            get
+            {
+                Vector3 size = transform.lossyScale;
+                TextMesh text = GetComponent<TextMesh>();
+                if (text != null)
+                {
+                    size.x *= 0.5f * (text.text ?? "").Length;
+                }
+                return new Bounds(transform.position, size);
+            }
         }
     }
 

@@ -261,13 +261,10 @@ public class iTween : MonoBehaviour
         tween.duration = Number(args, "time", 1f);
         tween.ease = args["easetype"] is string ? (EaseType)Enum.Parse(typeof(EaseType), (string)args["easetype"], true) : (EaseType)(args["easetype"] ?? EaseType.easeOutExpo);
         tween.loop = args["looptype"] is string ? (LoopType)Enum.Parse(typeof(LoopType), (string)args["looptype"], true) : (LoopType)(args["looptype"] ?? LoopType.none);
-        if (tween.delay <= 0f)
-        {
-            tween.BeginTween();
-        }
     }
 
-    // Starting ends the running tween of the same kind on the object; values never replace each other.
+    // A tween starts on the frame after the call, after its delay, and takes its start values then. Starting ends the running
+    // tween of the same kind on the object; values never replace each other.
     void BeginTween()
     {
         begun = true;

@@ -57,6 +57,7 @@ public class ComboTests : GameTest
         Host.Seconds(30f);
         Assert.Empty(Object.FindObjectsOfType<ComboMonster>());
         Assert.All(blocks, b => Assert.Contains(b.tag, LevelScene.Colors));
+        Assert.Equal(new Vector3(2f, 2f, 1f), HUDManager.Instance.scoresText[0].transform.localScale);   // the leader's score, its punch over
     }
 
     [Fact]

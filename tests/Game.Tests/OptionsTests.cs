@@ -192,6 +192,8 @@ public class OptionsTests : GameTest
         title.gameObject.SetActive(true);
         Host.Frame();
         Assert.Equal("Meilleurs scores", title.text);
+        Transform background = title.GetComponent<SetBackTextSize>().Middle.transform;
+        float frenchWidth = background.localScale.x;
 
         Step("MoveVertical", -1f, 3);
         Step("MoveHorizontal", -1f);
@@ -199,6 +201,7 @@ public class OptionsTests : GameTest
         Tap("Confirm");
         Assert.Equal("Turkish", PlayerData.languageValue);
         Assert.Equal("En yüksek skorlar", title.text);
+        Assert.True(background.localScale.x > frenchWidth, "the longer title gets the wider background");
         Assert.Equal("Tam ekran", Row(2));
         Leave("Cancel");
         Assert.True(menu.startMenu.activeSelf);
