@@ -517,6 +517,7 @@ public static class LevelScene
         GameObject character = Prefab(name, PlayerLayer, typeof(Rigidbody), typeof(BoxCollider));
         GameObject visual = Child(character, "Visual_player", typeof(SpriteRenderer), typeof(Animator), typeof(AnimationManager));
         visual.GetComponent<SpriteRenderer>().sprite = Blank(name);
+        visual.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = name + "Standing" };
         GroundCheck ground = Child(character, "GroundCheck").AddComponent<GroundCheck>();
         ground.checkDistance = 0.6f;
         ground.layerMask = (1 << CubeLayer) | (1 << PlayerLayer) | (1 << CloneLayer);
@@ -558,7 +559,9 @@ public static class LevelScene
         character.AddComponent<FxCharacter>();
         character.AddComponent<FartAbility>();
         character.AddComponent<GotBullet>();
-        character.AddComponent<GotMask>();
+        GotMask mask = character.AddComponent<GotMask>();
+        mask.maskedAnimator = new RuntimeAnimatorController { name = name + "Masked" };
+        mask.MaskLostObject = Sprite("MaskLost");
         character.AddComponent<CollectPU>();
         character.AddComponent<LoseBlock>();
         character.AddComponent<AcrossScreen>();

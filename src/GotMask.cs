@@ -25,6 +25,15 @@ public class GotMask : MonoBehaviour
     
     public void GiveMask(bool isWinner)
     {
+        if (isWinner)
+        {
+            _animator.runtimeAnimatorController = maskedAnimator;
+            hasMask = true;
+        }
+        else if (hasMask)
+        {
+            LooseMaskObject();
+        }
     }
 
     // This checks the score for each player, and returns the highest one
@@ -45,5 +54,8 @@ public class GotMask : MonoBehaviour
 
     public void LooseMaskObject()
     {
+        _animator.runtimeAnimatorController = currentAnimator;
+        hasMask = false;
+        Instantiate(MaskLostObject, transform.position, Quaternion.identity);
     }
 }

@@ -101,6 +101,38 @@ public class RoundTests : GameTest
         Assert.Equal(1, PlayerData.unlockedLevelsValue[0, 1]);
     }
 
+    // A time match of three won rounds: the players ahead in rounds won wear the mask in the next round. Player 1 wins the
+    // first, player 2 the next two: both lead after the second, player 2 alone after the third, and player 1 leaves the mask.
+    [Fact]
+    public void ThePlayersAheadInRoundsGetTheMaskAndAPlayerOvertakenLosesIt()
+    {
+        Match(0, 5, 3);
+        CustomController[] players = LevelScene.Players();
+        GotMask[] masks = { players[0].GetComponent<GotMask>(), players[1].GetComponent<GotMask>() };
+        Animator look = players[0].GetComponentInChildren<Animator>();
+        RuntimeAnimatorController regular = look.runtimeAnimatorController;
+        Act(1f);
+        Act(1f);
+        Until(() => RoundEndManager.Instance.doinIt);
+        Until(() => !RoundEndManager.Instance.doinIt);
+        Assert.True(masks[0].hasMask);
+        Assert.False(masks[1].hasMask);
+        Assert.Same(masks[0].maskedAnimator, look.runtimeAnimatorController);
+
+        for (int round = 2; round <= 3; round++)
+        {
+            GrabAndThrow(1, -1f);
+            Until(() => RoundEndManager.Instance.doinIt);
+            Until(() => !RoundEndManager.Instance.doinIt);
+            Assert.True(masks[1].hasMask);
+            Assert.Equal(round == 2, masks[0].hasMask);
+        }
+        Assert.Equal(new[] { 1, 2 }, ScoreManager.Instance.roundScoreForPlayers);
+        Assert.Same(regular, look.runtimeAnimatorController);
+        Assert.Equal(players[0].transform.position, GameObject.Find("MaskLost(Clone)").transform.position);
+        Assert.Empty(Host.errors);
+    }
+
     // A throw begun just before the round ends lands during the round end screen: no combo is made on the reset board until
     // the next round starts (RoundEndManager.isBetweenRound).
     [Fact]
