@@ -163,7 +163,6 @@ public class CharacterSelection : MonoBehaviour
         PlayerDataLocal.charactersPick[playerNumber - 1] = ChoseCharacter.selectedIndexes[playerNumber - 1];
 
         // spawn le perso dans la liste manager choisi
-
         AdjustPlayerSettings(playerNumber);
 
         // A new spawn cancels any countdown in progress, since the set of players has changed.
