@@ -25,7 +25,7 @@ public class GotMask : MonoBehaviour
     
     public void GiveMask(bool isWinner)
     {
-        if (isWinner)
+        if (isWinner && HighestRoundScore() > 0)
         {
             _animator.runtimeAnimatorController = maskedAnimator;
             hasMask = true;

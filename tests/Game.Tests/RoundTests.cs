@@ -38,6 +38,18 @@ public class RoundTests : GameTest
         Assert.True(done());
     }
 
+    static void PauseAndResume()
+    {
+        for (int i = 0; i < 2; i++)
+        {
+            Pads.Press(1, "PausePlayer");
+            Host.Frame();
+            Pads.Release(1, "PausePlayer");
+            Host.Frames(30);
+            Assert.Equal(i == 0, LevelScene.Field<bool>(Object.FindObjectOfType<PauseMenu>(), "paused"));
+        }
+    }
+
     static string Timer()
     {
         return Object.FindObjectOfType<RoundTimer>().GetComponent<TextMesh>().text;
@@ -103,6 +115,7 @@ public class RoundTests : GameTest
 
     // A time match of three won rounds: the players ahead in rounds won wear the mask in the next round. Player 1 wins the
     // first, player 2 the next two: both lead after the second, player 2 alone after the third, and player 1 leaves the mask.
+    // Resuming a pause gives it again: nobody at 0 rounds won, player 1 alone after the first.
     [Fact]
     public void ThePlayersAheadInRoundsGetTheMaskAndAPlayerOvertakenLosesIt()
     {
@@ -111,10 +124,15 @@ public class RoundTests : GameTest
         GotMask[] masks = { players[0].GetComponent<GotMask>(), players[1].GetComponent<GotMask>() };
         Animator look = players[0].GetComponentInChildren<Animator>();
         RuntimeAnimatorController regular = look.runtimeAnimatorController;
+        PauseAndResume();
+        Assert.False(masks[0].hasMask || masks[1].hasMask);
+        Assert.Same(regular, look.runtimeAnimatorController);
+        Assert.Null(GameObject.Find("MaskLost(Clone)"));
         Act(1f);
         Act(1f);
         Until(() => RoundEndManager.Instance.doinIt);
         Until(() => !RoundEndManager.Instance.doinIt);
+        PauseAndResume();
         Assert.True(masks[0].hasMask);
         Assert.False(masks[1].hasMask);
         Assert.Same(masks[0].maskedAnimator, look.runtimeAnimatorController);
