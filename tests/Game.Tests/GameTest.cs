@@ -73,6 +73,15 @@ public abstract class GameTest : IDisposable
         Host.Frames(30);
     }
 
+    /// A player's button pressed for a frame, then released, and the game run on.
+    protected static void Tap(int pad, string action, int frames = 30)
+    {
+        Pads.Press(pad, action);
+        Host.Frame();
+        Pads.Release(pad, action);
+        Host.Frames(frames);
+    }
+
     /// The initials that a score ranking in its table asks for at the game end, each letter stepped up from A with the
     /// menus' stick, then confirmed.
     protected static void Enter(string name)

@@ -20,14 +20,6 @@ public class PauseTests : GameTest
         return Object.FindObjectOfType<RoundTimer>().GetComponent<TextMesh>().text;
     }
 
-    static void Tap(int pad, string action, int frames = 30)
-    {
-        Pads.Press(pad, action);
-        Host.Frame();
-        Pads.Release(pad, action);
-        Host.Frames(frames);
-    }
-
     [Fact]
     public void PauseHoldsTimerAndThrowsUntilResumeAndQuitLoadsLevelSelection()
     {

@@ -42,10 +42,7 @@ public class RoundTests : GameTest
     {
         for (int i = 0; i < 2; i++)
         {
-            Pads.Press(1, "PausePlayer");
-            Host.Frame();
-            Pads.Release(1, "PausePlayer");
-            Host.Frames(30);
+            Tap(1, "PausePlayer");
             Assert.Equal(i == 0, LevelScene.Field<bool>(Object.FindObjectOfType<PauseMenu>(), "paused"));
         }
     }
