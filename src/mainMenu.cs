@@ -11,14 +11,15 @@ public class MainMenu : MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             menu.SetActive(true);
-            // A tiny scale instead of 0 keeps time almost stopped while paused; ResumeGame sets it
-            // back to 1.
+            // A tiny scale instead of 0 keeps time almost stopped while paused; ResumeGame and
+            // StartGame set it back to 1.
             Time.timeScale = 0.0001F;
         }
     }
 
     public void StartGame(int level)
     {
+        Time.timeScale = 1;
         Application.LoadLevel(level);
     }
 

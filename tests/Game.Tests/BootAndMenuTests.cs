@@ -79,6 +79,16 @@ public class BootAndMenuTests : GameTest
         Host.Seconds(0.5f);
         Assert.Equal("MainMenu", Application.loadedLevelName);
         Assert.False(Cursor.visible);
+
+        // A scene started from the Escape panel runs at full speed.
+        Host.Press(KeyCode.Escape);
+        Host.Frame();
+        Host.Release(KeyCode.Escape);
+        Host.scenes.Add("Splash");
+        Object.FindObjectOfType<MainMenu>().StartGame(0);
+        Host.Frame();
+        Assert.Equal("Splash", Application.loadedLevelName);
+        Assert.Equal(1f, Time.timeScale);
         Assert.Empty(Host.errors);
     }
 
