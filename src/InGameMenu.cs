@@ -44,6 +44,8 @@ public class InGameMenu : MonoBehaviour
     void OnDisable()
     {
         Time.timeScale = 1f;
+        // Deactivating stops a pending ChangeSelection, so its latch is cleared here.
+        isWait = false;
     }
 
 	void Start ()
@@ -72,8 +74,8 @@ public class InGameMenu : MonoBehaviour
         {
             if (isWait) return;
             StartCoroutine(ChangeSelection(-1));
-            // The flag is set right after the coroutine starts and is cleared only when that
-            // coroutine finishes, so holding the stick repeats at most once per delay.
+            // The flag is set right after the coroutine starts and is cleared when that coroutine
+            // finishes or the menu closes, so holding the stick repeats at most once per delay.
             isWait = true;
         }
         if (stickInput.y > 0)

@@ -68,6 +68,29 @@ public class PauseTests : GameTest
         Assert.Empty(Host.errors);
     }
 
+    // The in-game menu left by Resume while a stick move is pending still moves when it opens again.
+    [Fact]
+    public void InGameMenuResumedDuringAMoveStillMovesWhenReopened()
+    {
+        GameObject[] items = { new GameObject("Resume", typeof(MeshRenderer)), new GameObject("Exit", typeof(MeshRenderer)) };
+        InGameMenu menu = null;
+        Host.Build(() => (menu = new GameObject("InGameMenu").AddComponent<InGameMenu>()).menuItems = items);
+        for (int open = 0; open < 2; open++)
+        {
+            menu.gameObject.SetActive(true);
+            Pads.SetAxis(Pads.SystemPlayer, "MoveVertical", 1f);
+            Host.Frame();
+            Pads.SetAxis(Pads.SystemPlayer, "MoveVertical", 0f);
+            if (open == 0)
+            {
+                Tap(Pads.SystemPlayer, "Confirm", 1);   // Resume, before the move lands
+                Assert.False(menu.gameObject.activeSelf);
+            }
+        }
+        Host.Seconds(1f);
+        Assert.Equal(1f, items[1].GetComponent<Renderer>().material.color.a);
+    }
+
     // A points match of two rounds with a cap of 3, won by player 1's first combo: the menu stays shut while the round ends,
     // so the next round does not hand the players back behind an open pause menu.
     [Fact]
