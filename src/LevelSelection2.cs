@@ -224,17 +224,17 @@ public class LevelSelection2 : MonoBehaviour
     {
         for (int i = 0; i < levels.Length; i++)
         {
-            // Shifts each level one slot and wraps it to the opposite end; with the ±1 values
-            // passed by Update, every slot is still filled.
+            // Shifts each level by value slots and wraps it round to the other end, so every slot
+            // is still filled for any shift shorter than the carousel.
             int newPos = (i + value);
 
             if (newPos < 0)
             {
-                newPos = levels.Length - 1;
+                newPos += levels.Length;
             }
             else if (newPos > levels.Length - 1)
             {
-                newPos = 0;
+                newPos -= levels.Length;
             }
             levels[i].transform.position = levelsPos[newPos];
         }

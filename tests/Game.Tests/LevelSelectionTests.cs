@@ -143,6 +143,7 @@ public class LevelSelectionTests : GameTest
         Host.Load("LevelSelection2");
         Host.Seconds(0.5f);
         Assert.Equal((2, 4), Shown());
+        Assert.Equal(new[] { 8f, 12f, 16f, 20f, 0f, 4f }, System.Array.ConvertAll(worlds[2].GetComponent<LevelSelection2>().levels, l => l.transform.position.x));
 
         Push("MoveVertical", 1f);
         Host.Seconds(0.5f);
