@@ -113,6 +113,7 @@ public class MultiOptions : MonoBehaviour {
 				if (currentMode == 1) selections [1].text = "100";              //Based on the game mode choice set sub value to a first option i  game mode rounds based on points therefor 100
 				if (currentMode == 2) {                                     //Based on the game mode choice set sub value to a first option
 					selections [1].text = LangParser.GetString("Normal");
+					chosenSetting = 1;                                      //Normal shown is Normal confirmed, as in StartMode
                 }
 				AnimateMenuOption(gameMode.gameObject);                 //send gameMode to animate emphasis
                 StartCoroutine("WaitForInput");
@@ -126,6 +127,7 @@ public class MultiOptions : MonoBehaviour {
 				if (currentMode == 1) selections [1].text = "100";              //Based on the game mode choice set sub value to a first option i game mode rounds based on points therefor 100
 				if (currentMode == 2) {                                     //Based on the game mode choice set sub value to a first option
 					selections [1].text = LangParser.GetString("Normal");
+					chosenSetting = 1;
 				}
 				AnimateMenuOption(gameMode.gameObject);                 //send gameMode to animate emphasis
                 StartCoroutine("WaitForInput");

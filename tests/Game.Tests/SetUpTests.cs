@@ -135,6 +135,24 @@ public class SetUpTests : GameTest
         Assert.Equal(1, match.roundsToWinGame);
     }
 
+    // Hard picked, then stock left and come back to: the Normal shown is the difficulty confirmed.
+    [Fact]
+    public void VersusStockBackFromAnotherModeConfirmsTheNormalShown()
+    {
+        PlayerDataLocal.modePick = 0;
+        Host.Load("MultiSelection");
+        Host.Seconds(0.5f);
+        Tilt("MoveVertical", -1f);
+        Tilt("MoveHorizontal", 1f);    // Normal -> Hard
+        Tilt("MoveVertical", 1f);
+        Tilt("MoveHorizontal", -1f);   // stock -> points
+        Tilt("MoveHorizontal", 1f);    // points -> stock, Normal
+
+        ConfirmAndPlay(2);
+        Assert.Equal("Normal", PlayerDataLocal.difficulty);
+        Assert.Equal(1, PlayerDataLocal.roundOption);
+    }
+
     [Fact]
     public void SoloNormalGivesTheSoloNormalLineTimer()
     {
