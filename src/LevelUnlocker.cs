@@ -42,6 +42,14 @@ public class LevelUnlocker : MonoBehaviour
         }
     }
 
+    void OnDisable()
+    {
+        // Deactivating stops the popup's input wait, so the popup goes with it and the next enable
+        // shows it again.
+        if (popInstance) Destroy(popInstance);
+        isLevelUnlock = false;
+    }
+
     void Show()
     {
         isLevelUnlock = true;
