@@ -214,9 +214,7 @@ public class PauseMenu : MonoBehaviour
 
         while (isWaitConfirm)
         {
-            // Input is read only when more than one Rewired player exists; with a single one the
-            // dialog never closes.
-            if (allPlayers != null && allPlayers.Count > 1)
+            if (allPlayers != null && allPlayers.Count >= 1)
             {
                 foreach (Player _playerObject in allPlayers)
                 {
