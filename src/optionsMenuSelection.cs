@@ -327,8 +327,9 @@ public class OptionsMenuSelection : MonoBehaviour {
         }
 
         if (isWindow) {
-            // Index 0 of windowModes means windowed, index 1 full screen; UpdateLanguage and
-            // ResetOptionsWindowToSavedState use the same mapping.
+            // Index 0 of windowModes means full screen, index 1 windowed (windowMode is the
+            // full-screen flag); UpdateLanguage and ResetOptionsWindowToSavedState use the same
+            // mapping.
             if (finalOption == 0) {
                 windowMode = true;
             } else {
@@ -574,9 +575,9 @@ public class OptionsMenuSelection : MonoBehaviour {
         }
 
         // The window-mode labels are localized, so they are rebuilt in the new language and
-        // redrawn from the saved mode.
+        // redrawn from the mode chosen.
         SetWindowModes ();
-        if (PlayerData.windowModeValue == true) {
+        if (windowMode == true) {
             options [2].GetComponent<TextMesh> ().text = windowModes [0];
         } else {
             options [2].GetComponent<TextMesh> ().text = windowModes [1];
