@@ -327,9 +327,8 @@ public class OptionsMenuSelection : MonoBehaviour {
         }
 
         if (isWindow) {
-            // Index 0 of windowModes means full screen, index 1 windowed (windowMode is the
-            // full-screen flag); UpdateLanguage and ResetOptionsWindowToSavedState use the same
-            // mapping.
+            // Index 0 of windowModes means windowed, index 1 full screen; UpdateLanguage and
+            // ResetOptionsWindowToSavedState use the same mapping.
             if (finalOption == 0) {
                 windowMode = true;
             } else {
@@ -414,11 +413,11 @@ public class OptionsMenuSelection : MonoBehaviour {
         int resInt1 = Mathf.RoundToInt (currentResolution.x);
         int resInt2 = Mathf.RoundToInt (currentResolution.y);
     
-        Screen.SetResolution (resInt1, resInt2, windowMode);
+        Screen.SetResolution (resInt1, resInt2, !windowMode);
         // A zero width or height falls back to 640x480 after the first call, but the zero values
         // are still logged and saved.
         if ((resInt1 == 0) || (resInt2 == 0)) {
-            Screen.SetResolution (640, 480, windowMode);
+            Screen.SetResolution (640, 480, !windowMode);
         }
 
         Debug.Log ("[Options] Resolution changed : " + resInt1 + " x " + resInt2);
@@ -460,9 +459,9 @@ public class OptionsMenuSelection : MonoBehaviour {
         int resInt1 = Mathf.RoundToInt (currentResolution.x);
         int resInt2 = Mathf.RoundToInt (currentResolution.y);
 
-        Screen.SetResolution (resInt1, resInt2, windowMode);
+        Screen.SetResolution (resInt1, resInt2, !windowMode);
         if ((resInt1 == 0) || (resInt2 == 0)) {
-            Screen.SetResolution (640, 480, windowMode);
+            Screen.SetResolution (640, 480, !windowMode);
         }
 
         Debug.Log ("[Options] Resolution changed : " + resInt1 + " x " + resInt2);

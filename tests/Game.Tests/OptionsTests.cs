@@ -202,7 +202,7 @@ public class OptionsTests : GameTest
         Assert.Equal("Turkish", PlayerData.languageValue);
         Assert.Equal("En yüksek skorlar", title.text);
         Assert.True(background.localScale.x > frenchWidth, "the longer title gets the wider background");
-        Assert.Equal("Tam ekran", Row(2));
+        Assert.Equal("Pencere", Row(2));
         Leave("Cancel");
         Assert.True(menu.startMenu.activeSelf);
         Assert.False(optionsScreen.activeSelf);
@@ -251,7 +251,7 @@ public class OptionsTests : GameTest
         Assert.Equal("1920X1080", Row(1));
         Step("MoveVertical", -1f, 2);
         Step("MoveHorizontal", 1f);
-        Assert.Equal("Windowed", Row(2));
+        Assert.Equal("Full screen", Row(2));
         Step("MoveVertical", 1f);
         Step("MoveHorizontal", -1f);
         Assert.Equal("1280X720", Row(1));
@@ -263,6 +263,7 @@ public class OptionsTests : GameTest
         Assert.Equal("1920X1080", Row(1));
         Leave("Confirm");
         Assert.Equal(1920, Screen.width);
+        Assert.False(Screen.fullScreen, "the saved window mode, windowed, is applied windowed");
         Assert.Equal(1920, PlayerData.chosenResolutionValueX);
         Assert.Empty(Host.errors);
     }
