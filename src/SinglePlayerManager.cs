@@ -73,6 +73,7 @@ public class SinglePlayerManager : Singleton<SinglePlayerManager>
     internal  int CurrentBlocksCleared = 0;
 
     bool isGoingToTargetTimer = false;
+    bool isBlockGoingToTargetTimer = false;
     float TimeLerpTimer = 0;
 
     bool FlashTimerStarted = false;
@@ -183,6 +184,8 @@ public class SinglePlayerManager : Singleton<SinglePlayerManager>
     public void ResetTimer()
     {
         iTween.Stop(gameObject);
+        isGoingToTargetTimer = false;
+        isBlockGoingToTargetTimer = false;
 
         TimeForTimerObject = Screen.width * TimerMax;
         // Screen width in world units for an orthographic camera, then halved so that each
@@ -228,7 +231,7 @@ public class SinglePlayerManager : Singleton<SinglePlayerManager>
         {
             // While a push-back tween owns TimerCurrent, normal ticking pauses so the two don't
             // fight; the visual still follows the tween.
-            if (!isGoingToTargetTimer)
+            if (!isGoingToTargetTimer && !isBlockGoingToTargetTimer)
             {
                 TimerUpdate();
             }
@@ -367,7 +370,7 @@ public class SinglePlayerManager : Singleton<SinglePlayerManager>
         iTween.Stop(TimerObjectRightToLeft.gameObject);
 
         // Tweens TimerCurrent from its value to the target through TimerBack; RestartTimer clears
-        // isGoingToTargetTimer when it completes.
+        // isGoingToTargetTimer and isBlockGoingToTargetTimer when it completes.
         iTween.ValueTo(gameObject, iTween.Hash(
             "time", timeToTake,
             "from", TimerCurrent,
@@ -387,6 +390,7 @@ public class SinglePlayerManager : Singleton<SinglePlayerManager>
     void RestartTimer()
     {
         isGoingToTargetTimer = false;
+        isBlockGoingToTargetTimer = false;
     }
 
     void SetTimerVisual()
@@ -434,6 +438,7 @@ public class SinglePlayerManager : Singleton<SinglePlayerManager>
             return;
 
         TimerCurrentTarget = Mathf.Clamp(TimerCurrent - singleBlockTimeDrop, 0, TimerMax);
+        isBlockGoingToTargetTimer = true;
         TweenTimerBack(0.3f);
         AnimGrowLine(2.25f, 0.3f);
         FlashColorLine(lineFlashColorBlock, 0.3f);

@@ -49,6 +49,7 @@ public class SoloTests : GameTest
         Assert.Empty(Host.errors);
     }
 
+    // Player 2's block, thrown with the line in its last tenth, still pushes it back.
     [Fact]
     public void TheStarGoesOverThePlayerWhoAddedMostBlocksToCombos()
     {
@@ -57,7 +58,12 @@ public class SoloTests : GameTest
         LevelScene.Menus(2, 1, 2, 0, 1, "Easy");
         PlayLevel();
         Host.Frames(30);
-        GrabAndThrow(1, -1);
+        GrabOrThrow(1, -1f);
+        while (Line < 0.92f * SinglePlayerManager.Instance.TimerMax) Host.Frame(0.05f);
+        float critical = Line;
+        GrabOrThrow(1, -1f);
+        Host.Frames(60);
+        Assert.True(Line < critical, "a block added in the line's last tenth pushes it back too");
 
         SoloEndPanel panel = PlayToEnd();
         Assert.Equal(panel.transform.Find("Slot2").position, panel.m_Star.transform.position);
