@@ -329,8 +329,8 @@ public class RoundEndManager : Singleton<RoundEndManager>
 
     void BuildIconGrid()
     {
-        // Guards a zero setting so at least one column is built, but iconsInstances was sized with
-        // the raw value.
+        // Guards a zero setting so at least one column is built, the one GetCurrentIcons sized
+        // iconsInstances with.
         int ite = Singleton<GameModeManager>.Instance.roundsToWinGame;
         if (ite == 0)
             ite = 1;
@@ -548,8 +548,8 @@ public class RoundEndManager : Singleton<RoundEndManager>
 
         finalRoundPoints = new int[playerFacesInstance.Length];
 
-        // First index is the round column, second the player row.
-        iconsInstances = new GameObject[Singleton<GameModeManager>.Instance.roundsToWinGame, playerFacesInstance.Length];
+        // First index is the round column, second the player row; a zero setting gets one column.
+        iconsInstances = new GameObject[Mathf.Max(Singleton<GameModeManager>.Instance.roundsToWinGame, 1), playerFacesInstance.Length];
 
         playerPoints = new int[playerFacesInstance.Length];
 

@@ -171,4 +171,14 @@ public class RoundTests : GameTest
         Host.Frames(2);
         Assert.Single(ComboManager.Instance.listOfActiveCombos);
     }
+
+    // A level keeping its own settings, its rounds to win left at 0, builds its round end screen with one column.
+    [Fact]
+    public void ALevelWithNoRoundsToWinSetStarts()
+    {
+        LevelScene.Menus(2, 0, 0, 5, 1, "Easy");
+        PlayLevel(name => Object.FindObjectOfType<GameModeManager>().ignoreGlobalSettings = true);
+        Host.Frames(2);
+        Assert.Empty(Host.errors);
+    }
 }
