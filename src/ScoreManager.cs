@@ -324,10 +324,8 @@ public class ScoreManager : Singleton<ScoreManager>
                 playersWhoCanWinRoundCurrent = new List<int>();
                 playersWhoCanWinRoundCurrent.Add(i);
             }
-            else if (roundScoreForPlayers[i] == roundScoreForPlayers[playersWhoCanWinRoundCurrent[0]])
+            else if ((roundScoreForPlayers[i] == roundScoreForPlayers[playersWhoCanWinRoundCurrent[0]]) && !playersWhoCanWinRoundCurrent.Contains(i))
             {
-                // Player 0 is seeded and then checked again as i = 0, so it appears twice when it
-                // ties the top.
                 playersWhoCanWinRoundCurrent.Add(i);
             }
         }

@@ -130,6 +130,7 @@ public class RoundTests : GameTest
         Until(() => RoundEndManager.Instance.doinIt);
         Until(() => !RoundEndManager.Instance.doinIt);
         PauseAndResume();
+        Assert.Equal(new[] { 0 }, ScoreManager.Instance.GetCurrentRoundWinners());
         Assert.True(masks[0].hasMask);
         Assert.False(masks[1].hasMask);
         Assert.Same(masks[0].maskedAnimator, look.runtimeAnimatorController);
@@ -141,6 +142,7 @@ public class RoundTests : GameTest
             Until(() => !RoundEndManager.Instance.doinIt);
             Assert.True(masks[1].hasMask);
             Assert.Equal(round == 2, masks[0].hasMask);
+            Assert.Equal(round == 2 ? new[] { 0, 1 } : new[] { 1 }, ScoreManager.Instance.GetCurrentRoundWinners());
         }
         Assert.Equal(new[] { 1, 2 }, ScoreManager.Instance.roundScoreForPlayers);
         Assert.Same(regular, look.runtimeAnimatorController);
