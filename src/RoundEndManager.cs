@@ -100,8 +100,7 @@ public class RoundEndManager : Singleton<RoundEndManager>
 
         Singleton<GridManager>.Instance.Pause();
 
-        // Spawns a fresh set of point texts and faces each round; earlier ones are overwritten in
-        // the arrays, not destroyed.
+        // Spawns a fresh set of point texts and faces each round, destroying the earlier ones.
         BuildRoundPoints();
 
         DeactiveAllPlayers();
@@ -369,6 +368,7 @@ public class RoundEndManager : Singleton<RoundEndManager>
             }
 
             // Score text sits 3.3 units left of the row's first icon, the face 2 units left.
+            Destroy(pointsTexts[i]);
             pointsTexts[i] = Instantiate(pointsText, iconsInstances[0, i].transform.position - Vector3.right * 3.3f, Quaternion.identity) as GameObject;
             pointsTexts[i].GetComponent<TextMesh>().color = Singleton<PlayerColorsManager>.Instance.playerColors[i].playerColorBase;
             pointsTexts[i].transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
@@ -377,6 +377,7 @@ public class RoundEndManager : Singleton<RoundEndManager>
             pointsTexts[i].GetComponent<MeshRenderer>().sortingLayerName = "UI";
             pointsTexts[i].GetComponent<MeshRenderer>().sortingOrder = 3;
 
+            Destroy(playerFacesInstance[i]);
             playerFacesInstance[i] = Instantiate(currentPlayersIcons[i], iconsInstances[0, i].transform.position - Vector3.right * 2f, Quaternion.identity) as GameObject;
             playerFacesInstance[i].transform.localScale = new Vector3(2.5f, 2.5f, 2.5f);
         }
