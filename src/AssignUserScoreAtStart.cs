@@ -102,6 +102,7 @@ public class AssignUserScoreAtStart : MonoBehaviour {
     /// <summary>
     /// The static download flags and buffers are shared with SteamManager, so they are cleared
     /// before each new request; otherwise a stale result could satisfy the wait loops at once.
+    /// On the first enable Start has not built the board name yet, and makes the request itself.
     /// </summary>
     void OnEnable()
     {
@@ -112,6 +113,11 @@ public class AssignUserScoreAtStart : MonoBehaviour {
         }
 
         ResetAllLeaderboardsQueries();
+
+        if (leaderboardName == null)
+        {
+            return;
+        }
 
         SetValuesToEmpty();
 

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Rewired;
 using Steamworks;
@@ -58,8 +60,13 @@ public class SteamTests : GameTest
 
         SteamUserStats.UploadLeaderboardScore("SOLO_1_1_1", SteamFriends.AddUser("Rival", false), 7000);
         Host.sceneBuilder = BuildBoard;
+        StringWriter log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
         Host.Load("LevelSelection2");
         Host.Frames(5);
+        Console.SetOut(console);
+        Assert.DoesNotContain("No leaderboard named", log.ToString());   // no request before Start names the board
         Assert.Equal(new[] { "1", "Rival", "7000" }, Row(0, board.positions, board.names, board.scores));
         Assert.Equal(new[] { "2", "Tester", "5000" }, Row(1, board.positions, board.names, board.scores));
         Assert.Equal(new[] { "--", "--", "--" }, Row(2, board.positions, board.names, board.scores));
