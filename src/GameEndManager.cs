@@ -168,7 +168,7 @@ public class GameEndManager : Singleton<GameEndManager> {
 	}
 	
 	/// <summary>
-	/// Computes totals it never uses; only the per-player checks post anything.
+	/// Mode 1's checks: each player on their own, then the summed totals.
 	/// </summary>
 	void PostStatsAchievements() {
 		int comboTotal = 0;
@@ -184,6 +184,7 @@ public class GameEndManager : Singleton<GameEndManager> {
 			stealTotal += stealText;
 			closedTotal += closedText;
 		}
+		SteamGameStatsAchievement(comboTotal,stealTotal,closedTotal);
 	}
 	
 	/// <summary>
