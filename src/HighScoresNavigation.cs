@@ -26,6 +26,7 @@ public class HighScoresNavigation : MonoBehaviour
     void OnEnable()
     {
         leftArrow.SetActive(false);
+        rightArrow.SetActive(true);
         ActivateCurrentList(0);
         canInput = true;
     }
