@@ -175,6 +175,9 @@ public class HighScoresManager : Singleton<HighScoresManager>
         scoresText[9].text = "1000";
         names.Insert(9, "SAGE");
         scores.Insert(9, 1000);
+        // The named entries go in ahead of the placeholders; the table keeps ten.
+        names.RemoveRange(10, names.Count - 10);
+        scores.RemoveRange(10, scores.Count - 10);
 
 
         PlayerData.highscoresNameValue = names.ToArray();

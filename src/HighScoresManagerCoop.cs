@@ -154,6 +154,9 @@ public class HighScoresManagerCoop : Singleton<HighScoresManagerCoop>
         scoresText[9].text = "500";
         names.Insert(9, "FIGG");
         scores.Insert(9, 500);
+        // The named entries go in ahead of the placeholders; the table keeps ten.
+        names.RemoveRange(10, names.Count - 10);
+        scores.RemoveRange(10, scores.Count - 10);
 
         PlayerData.highscoresNameCoopValue = names.ToArray();
         PlayerData.highscoresCoopValue = scores.ToArray();

@@ -154,6 +154,9 @@ public class HighScoresManagerMulti : Singleton<HighScoresManagerMulti>
         scoresText[9].text = "600";
         names.Insert(9, "NU77");
         scores.Insert(9, 600);
+        // The named entries go in ahead of the placeholders; the table keeps ten.
+        names.RemoveRange(10, names.Count - 10);
+        scores.RemoveRange(10, scores.Count - 10);
 
 
         PlayerData.highscoresNameMultiValue = names.ToArray();
