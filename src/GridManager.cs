@@ -329,8 +329,8 @@ public class GridManager : Singleton < GridManager > {
 			Vector3 point = newPos;
 			int RadiusLimit = 1;
 			int limit = 0;
-			// A ring counts only if wrapping leaves the point unchanged. The loop ends only when a
-			// free cell is found, because limit never changes.
+			// A ring counts only if wrapping leaves the point unchanged. The loop ends when a free
+			// cell is found or after 100 rings.
 			while (nextPoint == new Vector3 ( -1, -1, -1) && limit < 100 ) {
 				for (int i = 0; i < dir.Length ; i++ ) {
 					
@@ -350,9 +350,11 @@ public class GridManager : Singleton < GridManager > {
 					}
 				}
 				RadiusLimit++;
+				limit++;
 			}
-			// If no free cell was found, the -1 sentinel is rounded and used as a key here.
-			Singleton<GridManager>.Instance.SetCubeStatusRelativeToGrid (cubeToAffect, checkAdjacents, nextPoint);
+			// If no free cell was found, the cube is not placed.
+			if (nextPoint != new Vector3 ( -1, -1, -1))
+				Singleton<GridManager>.Instance.SetCubeStatusRelativeToGrid (cubeToAffect, checkAdjacents, nextPoint);
 			
 			return;
 		}
@@ -478,7 +480,8 @@ public class GridManager : Singleton < GridManager > {
 
     /// <summary>
     /// Cells are emptied first and refilled afterwards, so a cube moving back to its start cannot
-    /// meet another cube that has not yet left it.
+    /// meet another cube that has not yet left it. Clone cells keep their clones, which follow
+    /// their parent cells.
     /// </summary>
     public void ResetLevelLayout()
     {
@@ -486,7 +489,7 @@ public class GridManager : Singleton < GridManager > {
 
         foreach (GridPoint gridPoint in gridPoints.Values)
         {
-            if (gridPoint.CubeItContains != null)
+            if (gridPoint.CubeItContains != null && !gridPoint.isCloneChild)
             {
                 listToDestroy.Add(gridPoint.CubeItContains);
                 RemoveCubeOffGrid(gridPoint.CubeItContains);

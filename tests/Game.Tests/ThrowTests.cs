@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +40,32 @@ public class ThrowTests : GameTest
         Assert.Same(red, grid.gridPoints[landing].CubeItContains);
         Assert.Equal(landing, new Vector3(marker.x, marker.y, 0f));
         Assert.Empty(shoot.inventory);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
+    public void ABlockLandingOnATakenCellWithNoFreeCellAlongItsEightDirections_IsLeftOff_AndALayoutResetKeepsTheCells()
+    {
+        // Black blocks fill the floor and every cell on the eight lines through (7,4); the other cells are free.
+        string[] board = Enumerable.Range(0, 9).Select(row => new string(Enumerable.Range(0, 16).Select(x =>
+            row == 8 || x == 7 || row == 4 || Math.Abs(x - 7) == Math.Abs(row - 4) ? '#' : '.').ToArray())).ToArray();
+        MovingTests.StartLevel(board, new Vector3(2f, 1f, 0f), new Vector3(13f, 1f, 0f));
+        GridManager grid = Singleton<GridManager>.Instance;
+        CubeState black = grid.gridPoints[new Vector3(7f, 4f, 0f)].CubeItContains;
+        CubeState red = LevelScene.Block(new Vector3(7f, 4f, 0f), "Red");
+        Host.Frame();
+
+        // Bounded: the search for a free cell once never ended.
+        Task landing = Task.Run(() => grid.SetCubeStatusRelativeToGrid(red, false, red.transform.position));
+        Assert.True(SpinWait.SpinUntil(() => landing.IsCompleted, 5000));
+        Assert.Null(landing.Exception);
+        Assert.Same(black, grid.gridPoints[new Vector3(7f, 4f, 0f)].CubeItContains);
+        Assert.DoesNotContain(red, grid.gridPoints.Values.Select(p => p.CubeItContains));
+
+        // Each block goes back to its own cell; the edge clones stay on theirs and take no free cell.
+        var cells = grid.gridPoints.ToDictionary(p => p.Key, p => p.Value.CubeItContains);
+        grid.ResetLevelLayout();
+        Assert.Equal(cells, grid.gridPoints.ToDictionary(p => p.Key, p => p.Value.CubeItContains));
         Assert.Empty(Host.errors);
     }
 }
