@@ -415,7 +415,10 @@ public class ComboManager : Singleton<ComboManager> {
                 }
             }
 
-            if (!combo.cubesInCombo.Contains(Singleton<GridManager>.Instance.gridPoints[currentPoint].CubeItContains))
+            // A point off the grid after the wrap means the combo fills its whole row or column,
+            // which then has no end.
+            GridPoint gridPoint;
+            if (Singleton<GridManager>.Instance.gridPoints.TryGetValue(currentPoint, out gridPoint) && !combo.cubesInCombo.Contains(gridPoint.CubeItContains))
             {
                 // On the exact step that left the grid, the unadjusted position is used as the
                 // target.

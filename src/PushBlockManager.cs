@@ -109,8 +109,8 @@ public class PushBlockManager : Singleton<PushBlockManager> {
 
 	/// <summary>
 	/// Recursive: adds the cube, then follows the next grid cell. The chain is blocked by a cube
-	/// outside the pushed set or already found blocked; it is free on an empty cell or a cube
-	/// already found free.
+	/// outside the pushed set or already found blocked; it is free on an empty cell, a cube
+	/// already found free, or a cube of this chain (a whole row or column turning round).
 	/// </summary>
 	void CheckInDirectionForBlock(CubeState cube, Vector3 direction){
 		// Make the point to verify
@@ -125,7 +125,7 @@ public class PushBlockManager : Singleton<PushBlockManager> {
 				isBlocked = true;
 			}
 			else{
-				if(cubesNotBlocked.Contains(nextCubeInGrid)){
+				if(cubesNotBlocked.Contains(nextCubeInGrid) || cubesBeingVerified.Contains(nextCubeInGrid)){
 					isBlocked = false;
 				}
 				else{

@@ -295,10 +295,9 @@ public class SetCubeAtStartTemp : Singleton<SetCubeAtStartTemp> {
             }
         }
         
-        // The grid lookup uses truePosition, but the clone child is read at transform.position, so
-        // both must match for a cube on a clone parent.
+        // The clone child is read at the cube's grid cell, so a cube still moving onto it finds it.
         if (Singleton<GridManager>.Instance.gridPoints.ContainsKey(cubeToSet.truePosition) && cubeToSet.isOnGrid && Singleton<GridManager>.Instance.gridPoints[cubeToSet.truePosition].isCloneParent) {
-            Singleton<GridManager>.Instance.gridPoints[cubeToSet.transform.position].CloneChild.StartCoroutine("WaitAndSetStatus");
+            Singleton<GridManager>.Instance.gridPoints[cubeToSet.truePosition].CloneChild.StartCoroutine("WaitAndSetStatus");
         }
     }
 

@@ -123,6 +123,36 @@ public class ComboTests : GameTest
     }
 
     [Fact]
+    public void ABlockCompletingAWholeColumn_TurnsItRoundOneCellAlongTheThrow()
+    {
+        // Player 1 on a black block at (6,7) grabs the red at (7,8) on top of a red column down to (7,0), and throws it down.
+        LevelScene.Spawns[0] = new Vector3(6f, 8f, 0f);
+        Play(2, ".......R", "......#R", ".......R", ".......R", ".......R", ".......R", ".......R", ".......R", "#######R########");
+        GridManager grid = Singleton<GridManager>.Instance;
+        CubeState[] column = Enumerable.Range(0, 9).Select(y => grid.gridPoints[new Vector3(7f, y, 0f)].CubeItContains).ToArray();
+        GrabOrThrow(0, 1f);
+        Host.Frames(40);
+        Pads.SetAxis(0, "L_YAxis", -1f);
+        Pads.Press(0, "RB");
+        for (int i = 0; i < 40 && Combos().Length == 0; i++)
+        {
+            Host.Frame();
+            Pads.SetAxis(0, "L_YAxis", 0f);
+            Pads.Release(0, "RB");
+        }
+
+        // Each block went one cell down, the bottom one round to the top; the one now at (7,0), on the row the top edge
+        // mirrors, is set again while still moving onto it (as the red special block does to a combo's blocks).
+        Host.Frames(2);
+        Assert.Equal(9, Assert.Single(Combos()).cubesInCombo.Count);
+        Assert.Equal(column.Skip(1).Append(column[0]), Enumerable.Range(0, 9).Select(y => grid.gridPoints[new Vector3(7f, y, 0f)].CubeItContains));
+        SetCubeAtStartTemp.Instance.DirectSet(column[1], "Red", false);
+        Host.Seconds(1f);
+        Assert.Equal(new Vector3(7f, 0f, 0f), column[1].transform.position);
+        Assert.Empty(Host.errors);
+    }
+
+    [Fact]
     public void AMonsterAndAStarEffectPlacedInTheLevel_Animate()
     {
         LevelScene.Menus(2, 0, 0, 60, 1, "30");
