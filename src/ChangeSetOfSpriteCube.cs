@@ -58,6 +58,10 @@ public class ChangeSetOfSpriteCube : MonoBehaviour
 					Cube.truePosition = Cube.transform.position;
 				}
 				CubeToSwitchList.Add(Cube.truePosition);
+				if (Cube.thisSpriteRenderer == null)
+				{
+					Cube.thisSpriteRenderer = Cube.GetComponent<SpriteRenderer>();
+				}
 				Cube.thisSpriteRenderer.sortingOrder = SortingOrder;
 			}
 			else

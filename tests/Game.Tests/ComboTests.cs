@@ -157,8 +157,13 @@ public class ComboTests : GameTest
     {
         LevelScene.Menus(2, 0, 0, 60, 1, "30");
         Animator eye = null;
+        SpriteRenderer ghost = null;
         PlayLevel(scene =>
         {
+            // A black ghost block, its sprite on itself: the level's black tiles take it in without its renderer looked up.
+            CubeState ghostBlock = LevelScene.Block(new Vector3(9f, 6f, 0f), "Solidified");
+            ghostBlock.ghostCube = true;
+            ghost = ghostBlock.gameObject.AddComponent<SpriteRenderer>();
             GameObject monster = new GameObject("Monster");
             CubeState block = LevelScene.Block(new Vector3(7f, 6f, 0f), "Solidified");
             block.transform.parent = monster.transform;
@@ -173,6 +178,7 @@ public class ComboTests : GameTest
             new GameObject("Stars", typeof(ParticleSystem), typeof(FXStarParticles));
         });
         Host.Seconds(6f);
+        Assert.Equal(2, ghost.sortingOrder);
         Assert.Equal("eye_blink", eye.currentState);
         Assert.DoesNotContain(Host.errors, e => e.Contains("ComboMonster") || e.Contains("FXStarParticles"));
     }
