@@ -29,8 +29,8 @@ public class StartSetCube : MonoBehaviour {
 		for(int i = 0; i < percOfOccurence.Length; i++){
 			totalOccurence += percOfOccurence[i];
 		}
-		// An exact float compare, so sums that equal 1 only after rounding still log this error.
-		if(totalOccurence != 1){
+		// Float sums such as 0.33 + 0.33 + 0.34 may miss 1 by a rounding error, which is allowed.
+		if(Mathf.Abs(totalOccurence - 1) > 0.001f){
 			Debug.LogError("Total perc Ocurrence != 1 (in startCube)");
 		}
 
@@ -66,9 +66,8 @@ public class StartSetCube : MonoBehaviour {
 			string cubeTag = ChooseColorOfCube();
 			cubesInVerge.Add(cubeToCheckFrom);
 			for(int j = 0; j < bigVerge[i]; j++){
-				// Range(0, Count - 1) never picks the last cube added, and with one cube it always
-				// picks the first.
-				GameObject nextStartCube = GetNeighborCube(cubesInVerge, cubesInVerge[Random.Range(0, cubesInVerge.Count - 1)]);
+				// Any cube of the patch, the last added included, can grow it.
+				GameObject nextStartCube = GetNeighborCube(cubesInVerge, cubesInVerge[Random.Range(0, cubesInVerge.Count)]);
 				if(!cubesInVerge.Contains(nextStartCube) && nextStartCube != null){
 					cubesInVerge.Add(nextStartCube);
 				}
@@ -110,7 +109,8 @@ public class StartSetCube : MonoBehaviour {
 
 		// CHECK IF THE RANDOM POINT CONTAINS A CUBE TO SET, IF NOT TRYING 25 TIMES TO GET ONE (to avoid freeze)
 
-		for(int i = 0; (Singleton<GridManager>.Instance.gridPoints[new Vector3(posTocheck.x, posTocheck.y, 0)].CubeItContains == null || Singleton<GridManager>.Instance.gridPoints[new Vector3(posTocheck.x, posTocheck.y, 0)].CubeItContains.transform.tag != "CubeToSet") && i < 25; i++){
+		// Only a neighbour counts, never the start cube's own point; null if none is found.
+		for(int i = 0; neighborCube == null && i < 25; i++){
 			if(plusOrMinus == 1){
 				xToCheck = cubeToCheckFrom.transform.position.x + RandomMinusPlus();
 			}
@@ -120,7 +120,7 @@ public class StartSetCube : MonoBehaviour {
 			posTocheck = Singleton<GridManager>.Instance.SeeIfPointToCheckIsOutOfGrid(new Vector2(xToCheck, yToCheck));
 
 			CubeState foundCube = Singleton<GridManager>.Instance.gridPoints[new Vector3(posTocheck.x, posTocheck.y, 0)].CubeItContains;
-			neighborCube = foundCube != null ? foundCube.gameObject : null;
+			neighborCube = foundCube != null && foundCube.transform.tag == "CubeToSet" ? foundCube.gameObject : null;
 		}
 
 		return neighborCube;
@@ -159,8 +159,8 @@ public class StartSetCube : MonoBehaviour {
 	}
 
 	GameObject GetACubeForVerge(){
-		// The upper bound is exclusive, so the last cube in cubesToSet is never picked as a start.
-		GameObject cubeToStart = cubesToSet[Random.Range(0, cubesToSet.Count - 1)];
+		// The upper bound is exclusive, so any cube in cubesToSet can be picked as a start.
+		GameObject cubeToStart = cubesToSet[Random.Range(0, cubesToSet.Count)];
 		if(cubesOfVergeAlreadySet.Count > 0){
 			float closestCube = 1000;
 			for(int i = 0; i < cubesOfVergeAlreadySet.Count; i++){
