@@ -540,7 +540,6 @@ public static class LevelScene
         controller.maxFallSpeed = 17.5f;
         Harvest harvest = character.AddComponent<Harvest>();
         harvest.layerMask = (1 << CubeLayer) | (1 << CloneLayer);
-        harvest.stickSpeed = 15f;
         Shoot shoot = character.AddComponent<Shoot>();
         shoot.inventorySlotsMax = 1;
         shoot.layerMask = 1 << CubeLayer;

@@ -40,8 +40,8 @@ public class Harvest : MonoBehaviour {
     [HideInInspector]
     public bool canShoot = false;
 
-    //Set Harvest Dissolve timing
-    public float stickSpeed = 0.2f;
+    // Speed of the grab dash onto the block, in units per second
+    public float stickSpeed = 15f;
 
     // We redo harvestButton solution to make one press per action at the time... Not ACTIONS* FrameS
     private bool triggerInUse = false;
