@@ -33,9 +33,9 @@ public class GroundCheck : MonoBehaviour {
         RaycastHit hitInfo;
 
         // The three down rays sit at the centre and at each side, inset 0.1 from the parent's half
-        // width, so standing on a ledge edge still counts as ground. hitInfo holds whichever ray
-        // hit first.
-        if (Physics.Raycast(ray, out hitInfo, checkDistance, layerMask) || Physics.Raycast(rayLeft, out hitInfo, checkDistance, layerMask)
+        // width, so standing on a ledge edge still counts as ground. hitInfo holds the first ray
+        // hitting a solid collider, else the last trigger hit.
+        if (Physics.Raycast(ray, out hitInfo, checkDistance, layerMask) && !hitInfo.collider.isTrigger || Physics.Raycast(rayLeft, out hitInfo, checkDistance, layerMask) && !hitInfo.collider.isTrigger
             || Physics.Raycast(rayRight, out hitInfo, checkDistance, layerMask))
         {
             if (hitInfo.collider.isTrigger == true)
@@ -127,7 +127,7 @@ public class GroundCheck : MonoBehaviour {
             return false;
 
         RaycastHit hitInfo;
-        if (Physics.Raycast(ray, out hitInfo, checkDistance, layerMask) || Physics.Raycast(ray1, out hitInfo, checkDistance, layerMask)
+        if (Physics.Raycast(ray, out hitInfo, checkDistance, layerMask) && !hitInfo.collider.isTrigger || Physics.Raycast(ray1, out hitInfo, checkDistance, layerMask) && !hitInfo.collider.isTrigger
             || Physics.Raycast(ray2, out hitInfo, checkDistance, layerMask))
         {
             if (hitInfo.collider.isTrigger == true)
@@ -163,7 +163,7 @@ public class GroundCheck : MonoBehaviour {
             return false;
 
         RaycastHit hitInfo;
-        if (Physics.Raycast(ray, out hitInfo, checkDistance, layerMask) || Physics.Raycast(ray1, out hitInfo, checkDistance, layerMask)
+        if (Physics.Raycast(ray, out hitInfo, checkDistance, layerMask) && !hitInfo.collider.isTrigger || Physics.Raycast(ray1, out hitInfo, checkDistance, layerMask) && !hitInfo.collider.isTrigger
             || Physics.Raycast(ray2, out hitInfo, checkDistance, layerMask))
         {
             if (hitInfo.collider.isTrigger == true)
@@ -268,10 +268,15 @@ public class GroundCheck : MonoBehaviour {
     public bool CheckTrapped()
     {
 
-        // Short-circuits: the wall and ceiling checks run only if the ground check passes. Because
-        // each wall check returns false unless the character faces that way, both can only be true
-        // if facingDirection is neither left nor right.
-        if (CheckGround() && CheckWallLeft() && CheckWallRight() && CheckRoofTops())
+        // Each wall check answers only for the side faced, so each is asked while facing that side,
+        // and the facing is put back after. The ceiling check runs only if the others pass.
+        Vector3 facing = controller.facingDirection;
+        controller.facingDirection = Vector3.left;
+        bool wallLeft = CheckWallLeft();
+        controller.facingDirection = Vector3.right;
+        bool wallRight = CheckWallRight();
+        controller.facingDirection = facing;
+        if (CheckGround() && wallLeft && wallRight && CheckRoofTops())
         {
             return true;
         }

@@ -57,6 +57,34 @@ public class MovingTests : GameTest
     }
 
     [Fact]
+    public void APlayerStaysGroundedOverABlockBeingGrabbed_AndIsTrappedInAShaftUnderAnOverhang()
+    {
+        // Player 2, moved to (8.3,2), stands on a red block at (8,1) and a black one at (9,1); player 1 at (7,1) grabs the red one.
+        // A shaft at (2,1): black walls at (1,1) and (3,1), an overhang at (1,2), the floor below.
+        CustomController[] players = StartLevel(new[] { "", "", "", "", "", "", ".#", ".#.#....R#", "################" },
+            new Vector3(7f, 1f, 0f), new Vector3(8f, 2f, 0f));
+        players[1].transform.position = new Vector3(8.3f, 2f, 0f);
+        Host.Frames(5);
+        Assert.True(players[1].isGrounded);
+        Pads.SetAxis(0, "L_XAxis", 1f);
+        Pads.Press(0, "RB");
+        for (int i = 0; i < 20; i++)
+        {
+            Host.Frame();
+            Assert.True(players[1].isGrounded);
+            Pads.SetAxis(0, "L_XAxis", 0f);
+            Pads.Release(0, "RB");
+        }
+
+        Host.Frames(30);
+        players[0].transform.position = new Vector3(2f, 1f, 0f);
+        Host.Frames(10);
+        Vector3 facing = players[0].facingDirection;
+        Assert.True(players[0].GetComponentInChildren<GroundCheck>().CheckTrapped());
+        Assert.Equal(facing, players[0].facingDirection);
+    }
+
+    [Fact]
     public void APlayerOnTheCellABlockIsPushedOntoIsShovedAlongThePush()
     {
         // Player 1 on a black ledge throws the red block beside it at (4,2) right: it lands at (10,2) against the reds at (11,2) and (11,1),
