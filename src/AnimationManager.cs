@@ -302,8 +302,10 @@ public class AnimationManager : MonoBehaviour
 				_animator.SetTrigger("TriggerShootSlo");
 			}
 			
-			// In slow motion the shot stays open until aiming ends; the coroutine then ends it.
+			// In slow motion the shot's animation stays open until aiming ends; the coroutine then
+			// ends it. The flag is cleared at once so the trigger and coroutine start once a shot.
 			StartCoroutine("ShootDirectionChange");
+			_shoot.isShooting = false;
 		}
 		else
 		{

@@ -66,6 +66,8 @@ public class HurtBounce : MonoBehaviour {
         Singleton<SoundManager>.Instance.StartSound(Singleton<SoundManager>.Instance.HitSound, false);
 
         PushPlayer(dir);
+        // A bounce still running from an earlier hit is replaced, so it cannot end this one early.
+        StopCoroutine("Bounce");
         StartCoroutine("Bounce");
 
     }

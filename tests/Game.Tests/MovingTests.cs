@@ -43,16 +43,37 @@ public class MovingTests : GameTest
         Assert.Equal(4f, runner.position.y, 3);
         Assert.True(players[0].isGrounded);
 
+        // Player 1 aims in slow motion, RB held: the shot's animation starts once, not on each frame of the aim.
+        players[0].GetComponent<Shoot>().isSloMo = true;
+        Animator animator = runner.GetComponentInChildren<Animator>();
         GrabOrThrow(0, 1f);
         Host.Frames(40);
-        GrabOrThrow(0, 1f);
+        Pads.SetAxis(0, "L_XAxis", 1f);
+        Pads.Press(0, "RB");
+        Host.Frames(4);
+        Assert.Contains("TriggerShootSlo", animator.triggers);
+        animator.triggers.Clear();
+        Host.Frames(6);
+        Assert.DoesNotContain("TriggerShootSlo", animator.triggers);
+        Pads.SetAxis(0, "L_XAxis", 0f);
+        Pads.Release(0, "RB");
         for (int i = 0; i < 60 && !players[1].isHurt; i++)
         {
             Host.Frame();
         }
         Host.Frames(6);
+        Assert.Contains("TriggerSloEnd", animator.triggers);
         Assert.False(players[1].enabled);
         Assert.True(players[1].transform.position.x > 12f);
+
+        // A second hit 0.5 s into the bounce: the player gets control back a full bounce after it, not after the first.
+        Host.Seconds(0.5f);
+        players[1].GetComponent<HurtBounce>().ActivateHit(Vector3.right);
+        Host.Seconds(0.8f);
+        Assert.False(players[1].enabled);
+        Assert.True(players[1].isHurt);
+        Host.Seconds(0.6f);
+        Assert.True(players[1].enabled);
         Assert.Empty(Host.errors);
     }
 
