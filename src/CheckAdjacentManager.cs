@@ -113,8 +113,10 @@ public class CheckAdjacentManager : Singleton<CheckAdjacentManager> {
 			cube.lastBlockAddedRef.playerWinning = CubesToTestMatch[0].lastBlockAddedRef.playerWinning;
 			cube.lastBlockAddedRef.direction = CubesToTestMatch[0].lastBlockAddedRef.direction;
 			// Stamped just before the activating cube's time, so the activating cube always counts
-			// as the most recent touch.
-			cube.lastBlockAddedRef.timeItTouched = CubesToTestMatch[0].lastBlockAddedRef.timeItTouched - .001f;
+			// as the most recent touch; its own time is kept.
+			if( cube != CubesToTestMatch[0] ){
+				cube.lastBlockAddedRef.timeItTouched = CubesToTestMatch[0].lastBlockAddedRef.timeItTouched - .001f;
+			}
 			cube.SetInCombo( color , mainComboMainRef );
 		}
 

@@ -252,6 +252,7 @@ public class ComboLineLink : MonoBehaviour
         // differs from the current one.
         if (ComboRef.lastBlockAdded.playerWinningBefore == ComboRef.lastBlockAdded.playerWinning || ComboRef.lastBlockAdded.playerWinningBefore == -1)
         {
+            isSteal = false;
             newPosForPlayerLine = Singleton<PlayerManager>.Instance.playersInstance[ComboRef.lastBlockAdded.playerWinning - 1].transform.position;
         }
         else 
@@ -275,7 +276,9 @@ public class ComboLineLink : MonoBehaviour
 
         curlineColor = colorTemp;
 
-        // A new arrow is created on every call. Earlier arrows are not destroyed here.
+        // A new arrow is created on every call, in place of the earlier one.
+        if (arrowEndOfLine != null)
+            Destroy(arrowEndOfLine);
         arrowEndOfLine = Instantiate(Singleton<FXManager>.Instance.EndOfComboLink, newPosForPlayerLine, Quaternion.identity) as GameObject;
         arrowEndOfLine.GetComponent<LineTrianglePatch>().comboLine = this;
         colorTemp = new Color(colorTemp.r, colorTemp.g, colorTemp.b, 1f);

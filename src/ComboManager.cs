@@ -102,6 +102,7 @@ public class ComboManager : Singleton<ComboManager> {
         }
         listOfActiveCombos.Clear();
         listOfInactiveCombos.Clear();
+        listOfActiveCombosToRemove.Clear();
     }
     public void AffectComboCountDown(ComboMain comboToAffect)
     {

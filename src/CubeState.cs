@@ -139,7 +139,7 @@ public class CubeState : MonoBehaviour
 			this.thisSpriteRenderer = base.GetComponent<SpriteRenderer>();
 			this.animatorRef = base.GetComponent<Animator>();
 		}
-		if (this.InComboSpriteRend != null)
+		if (this.InComboSprite != null)
 		{
 			this.InComboSpriteRend = this.InComboSprite.GetComponent<SpriteRenderer>();
 		}

@@ -147,7 +147,8 @@ public class EffectCubeSpawnerManager : Singleton<EffectCubeSpawnerManager> {
 
 		Destroy(spawnAnim);
 
-		if(GridManager.Instance.gridPoints.ContainsKey(posForSpawn) && GridManager.Instance.gridPoints[posForSpawn].CubeItContains != null){
+		// The cap is checked again too, as another spawn may have ended its wait meanwhile.
+		if(currentNumOfSpecial >= maxSpecialAllowed || GridManager.Instance.gridPoints.ContainsKey(posForSpawn) && GridManager.Instance.gridPoints[posForSpawn].CubeItContains != null){
 			yield break;
 		}
 

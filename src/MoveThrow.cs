@@ -52,7 +52,7 @@ public class MoveThrow : MonoBehaviour
         // block.
         isJustBeenShoot = true;
         GetComponent<Collider>().isTrigger = true;
-        StartCoroutine(JustBeenShotTimer());
+        StartCoroutine("JustBeenShotTimer");
 
         if (cubeStateRef == null) { cubeStateRef = GetComponent<CubeState>(); }
         cubeStateRef.cubeAnimationManagerRef.SwitchAnim("cube_ThrowStart", cubeStateRef.cubeAnimationManagerRef.colorBlockSprite.MainSprite);

@@ -148,12 +148,12 @@ public class PlayerSquash : MonoBehaviour
 
 
 
-		// After 100 failed passes newPos is still the sentinel, and the tween below moves the
-		// player there.
+		// After 100 failed passes newPos is still the sentinel, and the player is not moved.
 		if(counterDebug >= 100)
 			Debug.LogError("Loop for free space didnt work out");
 
-		iTween.MoveTo(gameObject,iTween.Hash("position", newPos, "time", 150f * 0.001f));
+		if(newPos != new Vector3(-1,-1,-1))
+			iTween.MoveTo(gameObject,iTween.Hash("position", newPos, "time", 150f * 0.001f));
 	}
 
 
