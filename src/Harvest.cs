@@ -40,8 +40,8 @@ public class Harvest : MonoBehaviour {
     [HideInInspector]
     public bool canShoot = false;
 
-    // Speed of the grab dash onto the block, in units per second
-    public float stickSpeed = 15f;
+    //Set Harvest Dissolve timing
+    public float stickSpeed = 0.2f;
 
     // We redo harvestButton solution to make one press per action at the time... Not ACTIONS* FrameS
     private bool triggerInUse = false;
@@ -462,7 +462,7 @@ public class Harvest : MonoBehaviour {
         controller.isDashing = true;
         iTween.Stop(this.gameObject);
         // The dash ends by calling ToggleStillHarvesting, which stops the loop below.
-        iTween.MoveTo(this.gameObject, iTween.Hash("position", new Vector3(cube.transform.position.x, cube.transform.position.y, 0), "speed", stickSpeed, "easetype", iTween.EaseType.linear, "onCompleteTarget", this.gameObject, "oncomplete", "ToggleStillHarvesting"));
+        iTween.MoveTo(this.gameObject, iTween.Hash("position", new Vector3(cube.transform.position.x, cube.transform.position.y, 0), "time", stickSpeed, "easetype", iTween.EaseType.linear, "onCompleteTarget", this.gameObject, "oncomplete", "ToggleStillHarvesting"));
 
         float waitTime = harvestTime;
 
