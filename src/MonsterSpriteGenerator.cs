@@ -152,6 +152,7 @@ public class MonsterSpriteGenerator : MonoBehaviour {
 			if (AllCubesSpawnStruct[i].possiblePlacementSide.Count<=0)continue;
 			positionForSpawn=AllCubesSpawnStruct[i].possiblePlacementSide[Random.Range(0,AllCubesSpawnStruct[i].possiblePlacementSide.Count)];
 			SpritesForCubes CategoryFound=GetRightSpriteCategory(AllCubesSpawnStruct[i].tagOfCube);
+			if (CategoryFound==null)continue;
 			BackSpriteToSpawn=CategoryFound.backTexture[Random.Range(0,CategoryFound.backTexture.Length)];
 			CreatePartOfMonster(positionForSpawn,0.05f,0.2f,new Vector3(0,0,Random.Range(0,360)),BackSpriteToSpawn,colorOfSprite,true,AllCubesSpawnStruct[i].cube);
 
@@ -181,6 +182,7 @@ public class MonsterSpriteGenerator : MonoBehaviour {
 			if (chosenPosForSpawnMonster==new Vector3(-1,-1,-1)) continue;
 
 			SpritesForCubes CategoryFound=GetRightSpriteCategory(chosenForSpawn.tagOfCube);
+			if (CategoryFound==null) continue;
 			
 			Vector2 minimumMaximumDefinedForRandom=new Vector2(0,3);
 			// Corner cubes get a random minimum size from 0 to 5, which favours larger eyes there.

@@ -109,6 +109,8 @@ public class ComboTests : GameTest
         LevelScene.Spawns = new[] { new Vector3(1f, 1f, 0f), new Vector3(14f, 2f, 0f), new Vector3(12f, 1f, 0f), new Vector3(3f, 5f, 0f) };
         Play(3, "................", "................", "................", "................", "................",
             "................", "......RR.....R..", "..G..GG#RR.R.##.", "################");
+        // This level has no monster art for these colours: the fused monster goes without eyes, details and back textures.
+        SetCubeAtStartTemp.Instance.MonsterGenerator.SpriteCategories = new MonsterSpriteGenerator.SpritesForCubes[0];
         GrabAndThrow(0, 1f);
         GrabAndThrow(2, -1f);
         Assert.Equal(2, Combos().Length);
@@ -120,6 +122,7 @@ public class ComboTests : GameTest
         Assert.Equal(1, Stats(2).Steal);
         Assert.Equal(1, Stats(2).ComboClosed);
         Assert.Equal(0, Stats(1).ComboCount);
+        Assert.DoesNotContain(Host.errors, e => e.Contains("MonsterSpriteGenerator"));
     }
 
     [Fact]
