@@ -94,7 +94,11 @@ public class VisualLevelCounter : MonoBehaviour
 
 	IEnumerator AnimateCounters()
 	{
-		// Indexes past the grid once ActivatedCounter reaches the number of lights.
+		// Stops once the count is reached or every light of the grid is on.
+		if(ActivatedCounter >= CurrentBlockOn || ActivatedCounter >= counters.Count)
+		{
+			yield break;
+		}
 		counters[ActivatedCounter].TurnOn();
 		ActivatedCounter ++;
 		yield return new WaitForSeconds(0.1f);

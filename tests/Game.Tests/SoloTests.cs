@@ -102,4 +102,23 @@ public class SoloTests : GameTest
         Host.Frames(2);
         Assert.Empty(Host.errors);
     }
+
+    [Fact]
+    public void TheLevelCounterLightsOneLightABlock_NoneAgainForACountAlreadyShownAndNonePastItsGrid()
+    {
+        GameObject light = Host.Prefab(new GameObject("Light"));
+        light.AddComponent<SpriteRenderer>();
+        light.AddComponent<Counter>();
+        VisualLevelCounter counter = new GameObject("LevelCounter").AddComponent<VisualLevelCounter>();
+        counter.counterPrefab = light;
+        counter.SetCounters(new Vector2(1, 3));
+        Host.Frame();
+        foreach ((int blocks, int lit) in new[] { (2, 2), (2, 2), (0, 2), (5, 3) })
+        {
+            counter.CounterAdd(blocks);
+            Host.Seconds(1);
+            Assert.Equal(lit, Object.FindObjectsOfType<Counter>().Count(c => c.GetComponent<SpriteRenderer>().color == c.OnColor));
+        }
+        Assert.Empty(Host.errors);
+    }
 }
