@@ -6,7 +6,7 @@ public class SloMoManager : Singleton<SloMoManager>
     float startTimeScale;
     float startFixedTime;
 
-    void Start()
+    void Awake()
     {
         startTimeScale = Time.timeScale;
         startFixedTime = Time.fixedDeltaTime;
@@ -32,7 +32,7 @@ public class SloMoManager : Singleton<SloMoManager>
     IEnumerator StopSloMo(float duration)
     {
         yield return new WaitForSeconds(duration);
-        // Restores the values captured in Start, not 1.
+        // Restores the values captured in Awake, not 1.
         Time.timeScale = startTimeScale;
         Time.fixedDeltaTime = startFixedTime;
     }

@@ -185,4 +185,13 @@ public class ComboTests : GameTest
         Assert.Equal("eye_blink", eye.currentState);
         Assert.DoesNotContain(Host.errors, e => e.Contains("ComboMonster") || e.Contains("FXStarParticles"));
     }
+
+    [Fact]
+    public void ASlowMotionAskedOfAManagerNotYetInTheScene_EndsAtFullSpeed()
+    {
+        SloMoManager.Instance.StartSloMo(1f);
+        Host.Seconds(2f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(0.02f, Time.fixedDeltaTime);
+    }
 }
