@@ -18,6 +18,7 @@ public class SloMoManager : Singleton<SloMoManager>
         // slow motion.
         Time.timeScale = 0.05f;
         Time.fixedDeltaTime = 0.001f;
+        StopCoroutine("StopSloMo");
         // WaitForSeconds runs in scaled time, so the wait is pre-scaled to last about the given
         // duration in real seconds.
         StartCoroutine("StopSloMo", duration * Time.timeScale);
@@ -26,6 +27,7 @@ public class SloMoManager : Singleton<SloMoManager>
     {
         Time.timeScale = 0.0001f;
         Time.fixedDeltaTime = 0.001f;
+        StopCoroutine("StopSloMo");
         StartCoroutine("StopSloMo", duration * Time.timeScale);
     }
 
