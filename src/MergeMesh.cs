@@ -80,7 +80,9 @@ public class MergeMesh : MonoBehaviour
 		CubesPos = myList;
 
 		// Fails on an empty list; the path starts at the first point and the point one unit above
-		// it.
+		// it. Each merge traces a new path.
+		AlignedPath.Clear();
+		_security = 0;
 		AlignedPath.Add(myList[0]);
 		AlignedPath.Add(new Vector3(myList[0].x, myList[0].y+1, myList[0].z));
 
@@ -105,7 +107,7 @@ public class MergeMesh : MonoBehaviour
 
 	void CheckNextPointInPath(Vector3 lastPoint, Vector3 currentPoint, List<Vector3> PathToAlignLeft)
 	{
-		// Counts the calls in total, across merges too, and stops recursion past 1000 calls.
+		// Counts the calls of one merge and stops recursion past 1000 calls.
 		_security ++;
 		Vector3 newDir = Vector3.zero;
 
@@ -158,6 +160,12 @@ public class MergeMesh : MonoBehaviour
 			if((currentPoint.x - lastPoint.x) == -1)
 			{
 				newDir = new Vector3(currentPoint.x, currentPoint.y-1, currentPoint.z);
+			}
+
+			// Without that turn the path goes straight on.
+			if(!poss.Contains(newDir))
+			{
+				newDir = currentPoint + (currentPoint - lastPoint);
 			}
 		}
 

@@ -194,4 +194,26 @@ public class ComboTests : GameTest
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(0.02f, Time.fixedDeltaTime);
     }
+
+    [Fact]
+    public void EachMergeOfARowOfBlocks_IsTracedWholeRoundItsOutline()
+    {
+        // A row of 300 blocks, its mesh holding their 602 corners, merged twice: the second time 2 units higher.
+        GameObject row = new GameObject("Row");
+        row.AddComponent<MeshFilter>().mesh = new Mesh { vertices = Enumerable.Range(0, 301)
+            .SelectMany(x => new[] { new Vector3(x - 0.5f, -0.5f, 0f), new Vector3(x - 0.5f, 0.5f, 0f) }).ToArray() };
+        MergeMesh merge = new GameObject("Merge").AddComponent<MergeMesh>();
+        merge.ParentToMerge = row;
+        merge.PointsToSpawn = Host.Prefab(new GameObject("Tracer"));
+        foreach (float y in new[] { 0f, 2f })
+        {
+            row.transform.position = new Vector3(0f, y, 0f);
+            merge.MergeParent = true;
+            Host.Seconds(11f);
+        }
+        // Each merge's tracer went from its row's corner round the row and back to that corner.
+        Assert.Equal(new[] { new Vector3(-0.5f, -0.5f, 0f), new Vector3(-0.5f, 1.5f, 0f) },
+            Object.FindObjectsOfType<Transform>().Where(t => t.name == "Tracer(Clone)").Select(t => t.position).OrderBy(p => p.y));
+        Assert.Empty(Host.errors);
+    }
 }
