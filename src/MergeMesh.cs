@@ -173,9 +173,8 @@ public class MergeMesh : MonoBehaviour
 		{
 			return;
 		}
-		// A zero result means no next point, so tracing stops; a real point at the origin stops it
-		// too.
-		if(newDir == Vector3.zero)
+		// No neighbour left means no next point, so tracing stops.
+		if(poss.Count == 0)
 		{
 			return;
 		}
