@@ -32,7 +32,7 @@ public void StartAnimation()
 	}
 	
 
-	iTween.MoveTo(AnimatedObject.gameObject, iTween.Hash("position", EndPosition, "time", time, "easetype", easetype, "oncomplete", "AnimEnded"));
+	iTween.MoveTo(AnimatedObject.gameObject, iTween.Hash("position", EndPosition, "time", time, "easetype", easetype, "oncomplete", "AnimEnded", "oncompletetarget", gameObject));
 
 	// Restores the inspector time so the next loop runs the full length.
 	time = fakeTime;

@@ -161,6 +161,7 @@ public class ComboTests : GameTest
         LevelScene.Menus(2, 0, 0, 60, 1, "30");
         Animator eye = null;
         SpriteRenderer ghost = null;
+        GameObject cloud = null;
         PlayLevel(scene =>
         {
             // A black ghost block, its sprite on itself: the level's black tiles take it in without its renderer looked up.
@@ -179,11 +180,22 @@ public class ComboTests : GameTest
             blink.ObjectToAnimate.transform.parent = eye.transform;
             monster.AddComponent<ComboMonster>().isPlayAnimOnStartHardCode = true;
             new GameObject("Stars", typeof(ParticleSystem), typeof(FXStarParticles));
+            // A cloud crosses the sky in a loop, moved by another object.
+            cloud = new GameObject("Cloud");
+            cloud.transform.position = new Vector3(0f, 10f, 0f);
+            BackgroundAnimateLoop loop = new GameObject("Sky").AddComponent<BackgroundAnimateLoop>();
+            loop.AnimatedObject = cloud;
+            loop.time = 2f;
+            loop.StartPosition = cloud.transform.position;
+            loop.EndPosition = new Vector3(4f, 10f, 0f);
+            loop.isStartOnPlay = loop.isLoop = true;
         });
         Host.Seconds(6f);
         Assert.Equal(2, ghost.sortingOrder);
         Assert.Equal("eye_blink", eye.currentState);
         Assert.DoesNotContain(Host.errors, e => e.Contains("ComboMonster") || e.Contains("FXStarParticles"));
+        Assert.True(cloud.transform.position.x < 4f, "the cloud starts over once across");
+        Assert.DoesNotContain(Host.errors, e => e.Contains("AnimEnded"));
     }
 
     [Fact]
