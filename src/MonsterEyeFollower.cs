@@ -29,6 +29,8 @@ public class MonsterEyeFollower : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
+		// Taken again each frame, so the eye still aims right once its monster has moved.
+		startPosWorld = ObjectFollowing.transform.parent.TransformPoint(startPos);
 		Vector3 direction = PlayerToFollow.transform.position - startPosWorld;
 
 		direction = direction.normalized;

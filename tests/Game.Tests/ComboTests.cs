@@ -161,14 +161,14 @@ public class ComboTests : GameTest
         LevelScene.Menus(2, 0, 0, 60, 1, "30");
         Animator eye = null;
         SpriteRenderer ghost = null;
-        GameObject cloud = null;
+        GameObject monster = null, cloud = null;
         PlayLevel(scene =>
         {
             // A black ghost block, its sprite on itself: the level's black tiles take it in without its renderer looked up.
             CubeState ghostBlock = LevelScene.Block(new Vector3(9f, 6f, 0f), "Solidified");
             ghostBlock.ghostCube = true;
             ghost = ghostBlock.gameObject.AddComponent<SpriteRenderer>();
-            GameObject monster = new GameObject("Monster");
+            monster = new GameObject("Monster");
             CubeState block = LevelScene.Block(new Vector3(7f, 6f, 0f), "Solidified");
             block.transform.parent = monster.transform;
             eye = new GameObject("Eye", typeof(Animator)).GetComponent<Animator>();
@@ -180,7 +180,10 @@ public class ComboTests : GameTest
             blink.ObjectToAnimate.transform.parent = eye.transform;
             monster.AddComponent<ComboMonster>().isPlayAnimOnStartHardCode = true;
             new GameObject("Stars", typeof(ParticleSystem), typeof(FXStarParticles));
-            // A cloud crosses the sky in a loop, moved by another object.
+            // The pupil looks toward player 1; a cloud crosses the sky in a loop, moved by another object.
+            MonsterEyeFollower follower = eye.gameObject.AddComponent<MonsterEyeFollower>();
+            follower.ObjectFollowing = blink.ObjectToAnimate.transform;
+            follower.MaxDistance = 0.1f;
             cloud = new GameObject("Cloud");
             cloud.transform.position = new Vector3(0f, 10f, 0f);
             BackgroundAnimateLoop loop = new GameObject("Sky").AddComponent<BackgroundAnimateLoop>();
@@ -190,12 +193,19 @@ public class ComboTests : GameTest
             loop.EndPosition = new Vector3(4f, 10f, 0f);
             loop.isStartOnPlay = loop.isLoop = true;
         });
+        eye.GetComponent<MonsterEyeFollower>().PlayerToFollow = LevelScene.Players()[0].transform;
         Host.Seconds(6f);
         Assert.Equal(2, ghost.sortingOrder);
         Assert.Equal("eye_blink", eye.currentState);
         Assert.DoesNotContain(Host.errors, e => e.Contains("ComboMonster") || e.Contains("FXStarParticles"));
         Assert.True(cloud.transform.position.x < 4f, "the cloud starts over once across");
         Assert.DoesNotContain(Host.errors, e => e.Contains("AnimEnded"));
+
+        // The monster falls past player 1, its eye ending right of and below them: the pupil now looks left and up at them.
+        monster.transform.position = new Vector3(5f, -10f, 0f);
+        Host.Seconds(3f);
+        Vector3 pupil = eye.transform.Find("Pupil").localPosition;
+        Assert.True(pupil.x < 0f && pupil.y > 0f);
     }
 
     [Fact]
