@@ -25,10 +25,10 @@ public void StartAnimation()
 {
 	float fakeTime = time;
 
-	if(transform.position != StartPosition)
+	if(AnimatedObject.transform.position != StartPosition)
 	{
 		// e.g. time 10, full path 20, 5 left gives 2.5 seconds.
-		time = (Vector3.Distance(transform.position, EndPosition) * time) / (Vector3.Distance(StartPosition, EndPosition));
+		time = (Vector3.Distance(AnimatedObject.transform.position, EndPosition) * time) / (Vector3.Distance(StartPosition, EndPosition));
 	}
 	
 
