@@ -34,7 +34,7 @@ public class PickUpPoints : MonoBehaviour
         yield return new WaitForSeconds(randomTime);
         if (isPickedUp)
         {
-            yield return null;
+            yield break;
         }
         int numberOfFlash = 20;
         bool turnOn = true;
@@ -51,7 +51,7 @@ public class PickUpPoints : MonoBehaviour
                 CurrentColor = new Color(1, 1, 1, 0);
                 spriteRenderer.color = CurrentColor;
                 
-                yield return null;
+                yield break;
             }
             yield return new WaitForSeconds(0.1f);
         }
