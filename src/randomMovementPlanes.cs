@@ -44,12 +44,11 @@ public class RandomMovementPlanes : MonoBehaviour
     void RestartTween ()
     {
         
-        // Compares absolute coordinates, so a position mirrored across zero, e.g. x of -2 when the
-        // start is 2, counts as no offset.
-        if ((Mathf.Abs (Mathf.Abs (transform.position.x) - Mathf.Abs (startPos.x)) > maxOffset)) {
+        // Goes back to the start once x or y has drifted more than maxOffset from it.
+        if ((Mathf.Abs (transform.position.x - startPos.x) > maxOffset)) {
             MoveObjectToStart ();
             
-        } else if ((Mathf.Abs (Mathf.Abs (transform.position.y) - Mathf.Abs (startPos.y)) > maxOffset)) {
+        } else if ((Mathf.Abs (transform.position.y - startPos.y) > maxOffset)) {
             MoveObjectToStart ();
         } else {
             MoveObjects ();
