@@ -76,7 +76,7 @@ public class MonsterSpriteGenerator : MonoBehaviour {
 		allPossiblePlacementCorners.Clear();
 
 		comboRef=combo;
-		ComboMonsterRef=combo.gameObject.AddComponent<ComboMonster>() as ComboMonster;
+		ComboMonsterRef=combo.gameObject.AddComponent<ComboMonster>();
 		combo.ComboMonsterRef=ComboMonsterRef;
 		ComboMonsterRef.comboRef=combo;
 
