@@ -75,8 +75,7 @@ public class RumbleManager : Singleton<RumbleManager>
     {
         if (isActive == false)
             return;
-        System.Collections.Generic.IList<Player> allPlayers = ReInput.players.AllPlayers;
-        foreach (Player p in allPlayers)
+        foreach (Player p in ReInput.players.AllPlayers)
         {
             StopVibrate(p);
         }
