@@ -220,9 +220,9 @@ public class VisualComboTimer : MonoBehaviour {
 	/// </summary>
 	public void Unpause() {
 		float timerTime = comboMainRef2.ComboTimer / (AlignedPath.Count - currentWaypoint);
-		float dist1 = Vector3.Distance(AlignedPath[currentWaypoint - 1], AlignedPath[currentWaypoint]);
-		float dist2 = Vector3.Distance(timerObject.transform.position, AlignedPath[currentWaypoint]);
-		float newTimerTime = timerTime * dist2 / dist1;
+		float segmentLength = Vector3.Distance(AlignedPath[currentWaypoint - 1], AlignedPath[currentWaypoint]);
+		float distanceLeft = Vector3.Distance(timerObject.transform.position, AlignedPath[currentWaypoint]);
+		float newTimerTime = timerTime * distanceLeft / segmentLength;
 		iTween.MoveTo(timerObject.gameObject,
 					iTween.Hash("position", AlignedPath[currentWaypoint],
 					"time", newTimerTime,
