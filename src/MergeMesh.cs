@@ -109,7 +109,7 @@ public class MergeMesh : MonoBehaviour
 	{
 		// Counts the calls of one merge and stops recursion past 1000 calls.
 		_security ++;
-		Vector3 newDir = Vector3.zero;
+		Vector3 nextPoint = Vector3.zero;
 
 		List<Vector3> poss = new List<Vector3>();
 
@@ -136,7 +136,7 @@ public class MergeMesh : MonoBehaviour
 
 		if(poss.Count==1)
 		{
-			newDir = poss[0];
+			nextPoint = poss[0];
 		}
 		else if(poss.Count >1)
 		{
@@ -144,28 +144,28 @@ public class MergeMesh : MonoBehaviour
 			// goes up, left goes down.
 			if((currentPoint.y - lastPoint.y) == 1)
 			{
-				newDir = new Vector3(currentPoint.x-1, currentPoint.y, currentPoint.z);
+				nextPoint = new Vector3(currentPoint.x-1, currentPoint.y, currentPoint.z);
 			}
 
 			if((currentPoint.y - lastPoint.y) == -1)
 			{
-				newDir = new Vector3(currentPoint.x+1, currentPoint.y, currentPoint.z);
+				nextPoint = new Vector3(currentPoint.x+1, currentPoint.y, currentPoint.z);
 			}
 
 			if((currentPoint.x - lastPoint.x) == 1)
 			{
-				newDir = new Vector3(currentPoint.x, currentPoint.y+1, currentPoint.z);
+				nextPoint = new Vector3(currentPoint.x, currentPoint.y+1, currentPoint.z);
 			}
 
 			if((currentPoint.x - lastPoint.x) == -1)
 			{
-				newDir = new Vector3(currentPoint.x, currentPoint.y-1, currentPoint.z);
+				nextPoint = new Vector3(currentPoint.x, currentPoint.y-1, currentPoint.z);
 			}
 
 			// Without that turn the path goes straight on.
-			if(!poss.Contains(newDir))
+			if(!poss.Contains(nextPoint))
 			{
-				newDir = currentPoint + (currentPoint - lastPoint);
+				nextPoint = currentPoint + (currentPoint - lastPoint);
 			}
 		}
 
@@ -179,12 +179,12 @@ public class MergeMesh : MonoBehaviour
 			return;
 		}
 
-		AlignedPath.Add(newDir);
-		PathToAlignLeft.Remove (newDir);
+		AlignedPath.Add(nextPoint);
+		PathToAlignLeft.Remove (nextPoint);
 
 		if(PathToAlignLeft.Count > 0)
 		{
-			CheckNextPointInPath(currentPoint,newDir,PathToAlignLeft);
+			CheckNextPointInPath(currentPoint,nextPoint,PathToAlignLeft);
 		}
 		else
 		{
