@@ -76,21 +76,21 @@ public class MergeMesh : MonoBehaviour
 
 		// Duplicates go only after the interior points are removed; Remove drops one copy per
 		// call.
-		List<Vector3> myList = CubesPos.Distinct().ToList();
-		CubesPos = myList;
+		List<Vector3> outlinePoints = CubesPos.Distinct().ToList();
+		CubesPos = outlinePoints;
 
 		// Fails on an empty list; the path starts at the first point and the point one unit above
 		// it. Each merge traces a new path.
 		AlignedPath.Clear();
 		_security = 0;
-		AlignedPath.Add(myList[0]);
-		AlignedPath.Add(new Vector3(myList[0].x, myList[0].y+1, myList[0].z));
+		AlignedPath.Add(outlinePoints[0]);
+		AlignedPath.Add(new Vector3(outlinePoints[0].x, outlinePoints[0].y+1, outlinePoints[0].z));
 
-		myList.Remove(AlignedPath[0]);
-		myList.Remove(AlignedPath[1]);
+		outlinePoints.Remove(AlignedPath[0]);
+		outlinePoints.Remove(AlignedPath[1]);
 
 
-		CheckNextPointInPath(AlignedPath[0], AlignedPath[1], myList);
+		CheckNextPointInPath(AlignedPath[0], AlignedPath[1], outlinePoints);
 
 		Vector3[] arrayOfPath = AlignedPath.ToArray ();
 
