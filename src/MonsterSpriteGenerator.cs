@@ -271,14 +271,14 @@ public class MonsterSpriteGenerator : MonoBehaviour {
 			
 			// Set for patterns with three of the four cubes present. Those points are skipped
 			// rather than given a detail.
-			bool cube1False_Cube2False=false;
+			bool skipDetail=false;
 			
 			if (topLeftTopRigtBottomRightBottomLeft[0] && !topLeftTopRigtBottomRightBottomLeft[1] && !topLeftTopRigtBottomRightBottomLeft[2] && !topLeftTopRigtBottomRightBottomLeft[3]){ rotationToPutDetail=new Vector3(0,0,225);}
 			if (topLeftTopRigtBottomRightBottomLeft[0] && topLeftTopRigtBottomRightBottomLeft[1] && !topLeftTopRigtBottomRightBottomLeft[2] && !topLeftTopRigtBottomRightBottomLeft[3]) {rotationToPutDetail=new Vector3(0,0,180);}
 			
 			if (topLeftTopRigtBottomRightBottomLeft[0] && topLeftTopRigtBottomRightBottomLeft[1] && topLeftTopRigtBottomRightBottomLeft[2] && !topLeftTopRigtBottomRightBottomLeft[3])
 			{
-				rotationToPutDetail=new Vector3(0,0,135); cube1False_Cube2False=true;}
+				rotationToPutDetail=new Vector3(0,0,135); skipDetail=true;}
 			
 			if (!topLeftTopRigtBottomRightBottomLeft[0] && topLeftTopRigtBottomRightBottomLeft[1] && topLeftTopRigtBottomRightBottomLeft[2] && !topLeftTopRigtBottomRightBottomLeft[3]) {rotationToPutDetail=new Vector3(0,0,90);}
 			
@@ -286,20 +286,20 @@ public class MonsterSpriteGenerator : MonoBehaviour {
 			if (!topLeftTopRigtBottomRightBottomLeft[0] && !topLeftTopRigtBottomRightBottomLeft[1] && topLeftTopRigtBottomRightBottomLeft[2] && !topLeftTopRigtBottomRightBottomLeft[3]) {rotationToPutDetail=new Vector3(0,0,45);}
 			if (!topLeftTopRigtBottomRightBottomLeft[0] && topLeftTopRigtBottomRightBottomLeft[1] && topLeftTopRigtBottomRightBottomLeft[2] && topLeftTopRigtBottomRightBottomLeft[3])
 			{
-				rotationToPutDetail=new Vector3(0,0,45);cube1False_Cube2False=true;}
+				rotationToPutDetail=new Vector3(0,0,45);skipDetail=true;}
 			
 
 			if (!topLeftTopRigtBottomRightBottomLeft[0] && !topLeftTopRigtBottomRightBottomLeft[1] && !topLeftTopRigtBottomRightBottomLeft[2] && topLeftTopRigtBottomRightBottomLeft[3]) {rotationToPutDetail=new Vector3(0,0,315);}
-			if (topLeftTopRigtBottomRightBottomLeft[0] && !topLeftTopRigtBottomRightBottomLeft[1] && topLeftTopRigtBottomRightBottomLeft[2] && topLeftTopRigtBottomRightBottomLeft[3]){rotationToPutDetail=new Vector3(0,0,315);cube1False_Cube2False=true;}
+			if (topLeftTopRigtBottomRightBottomLeft[0] && !topLeftTopRigtBottomRightBottomLeft[1] && topLeftTopRigtBottomRightBottomLeft[2] && topLeftTopRigtBottomRightBottomLeft[3]){rotationToPutDetail=new Vector3(0,0,315);skipDetail=true;}
 			if (topLeftTopRigtBottomRightBottomLeft[0] && !topLeftTopRigtBottomRightBottomLeft[1] && !topLeftTopRigtBottomRightBottomLeft[2] && topLeftTopRigtBottomRightBottomLeft[3]){rotationToPutDetail=new Vector3(0,0,270);}
 			if (topLeftTopRigtBottomRightBottomLeft[0] && !topLeftTopRigtBottomRightBottomLeft[1] && !topLeftTopRigtBottomRightBottomLeft[2] && topLeftTopRigtBottomRightBottomLeft[3]) {rotationToPutDetail=new Vector3(0,0,270);}
 			
 			if (!topLeftTopRigtBottomRightBottomLeft[0] && topLeftTopRigtBottomRightBottomLeft[1] && !topLeftTopRigtBottomRightBottomLeft[2] && !topLeftTopRigtBottomRightBottomLeft[3]){rotationToPutDetail=new Vector3(0,0,135);}
 			if (topLeftTopRigtBottomRightBottomLeft[0] && topLeftTopRigtBottomRightBottomLeft[1] && !topLeftTopRigtBottomRightBottomLeft[2] && topLeftTopRigtBottomRightBottomLeft[3])
 			{
-				rotationToPutDetail=new Vector3(0,0,225);cube1False_Cube2False=true;}
+				rotationToPutDetail=new Vector3(0,0,225);skipDetail=true;}
 			
-			if (cube1False_Cube2False) continue;
+			if (skipDetail) continue;
 			
 			
 			// Nudges the detail by 0.15 along its diagonal to match its rotation. The 90, 180 and
