@@ -467,7 +467,7 @@ public class AssignUserScoreAtStart : MonoBehaviour {
         }
 
 
-        if (PlayerDataLocal.modePick == 1)
+        if (PlayerDataLocal.modePick == ModePicked.singlePlayer)
         {
 			int joinedPlayers = 0;
 

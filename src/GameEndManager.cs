@@ -93,7 +93,7 @@ public class GameEndManager : Singleton<GameEndManager> {
 		EnableControls(false);
 		// Mode 1 shows no per-player panels; it spawns the single score panel and posts stats at
 		// once.
-		if (PlayerDataLocal.modePick == 1) {
+		if (PlayerDataLocal.modePick == ModePicked.singlePlayer) {
 			StartCoroutine(ShowPanelsSolo());
 			if (soloScorePanel != null) {
 				GameObject soloPanel = Instantiate(soloScorePanel,soloScorePanel.transform.position,Quaternion.identity) as GameObject;
@@ -162,7 +162,7 @@ public class GameEndManager : Singleton<GameEndManager> {
 			stealTotal += stealText;
 			closedTotal += closedText;
 		}
-		if (PlayerDataLocal.modePick == 1) {
+		if (PlayerDataLocal.modePick == ModePicked.singlePlayer) {
 			SteamGameStatsAchievement(comboTotal,stealTotal,closedTotal);
 		}
 	}
@@ -366,7 +366,7 @@ public class GameEndManager : Singleton<GameEndManager> {
 				SteamManager.UnlockAchievement("CREATE_3");
 			}
 			// The fourth tier also needs mode 1 with more than one player.
-			if (comboCount >= 75 && PlayerDataLocal.modePick == 1 && Singleton<PlayerManager>.Instance.playerString.Count > 1) {
+			if (comboCount >= 75 && PlayerDataLocal.modePick == ModePicked.singlePlayer && Singleton<PlayerManager>.Instance.playerString.Count > 1) {
 				SteamManager.UnlockAchievement("CREATE_4");
 			}
 		}

@@ -25,7 +25,7 @@ public class GameModeManager : Singleton<GameModeManager>
 
 
 		// Mode 1 is the solo set-up: shared score, one round to win.
-		if(PlayerDataLocal.modePick == 1)
+		if(PlayerDataLocal.modePick == ModePicked.singlePlayer)
 		{
 			isSinglePlayer = true;
 

@@ -69,7 +69,7 @@ public class GoToStepStartGame : MonoBehaviour {
             LoadingScreen.Instance.StopAllCoroutines();
             LoadingScreen.Instance.StartCoroutine("LoadLevelScreen", "MultiSelection");
         }
-        else if(PlayerDataLocal.modePick == 1) // Single
+        else if(PlayerDataLocal.modePick == ModePicked.singlePlayer) // Single
         {
             LoadingScreen.Instance.StopAllCoroutines();
             LoadingScreen.Instance.StartCoroutine("LoadLevelScreen", "SoloSelection");

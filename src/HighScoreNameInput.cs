@@ -80,7 +80,7 @@ public class HighScoreNameInput : MonoBehaviour
 
                 // In mode 1 a single player instance goes to the solo table and more go to coop;
                 // any other mode goes to the multi table.
-                if(PlayerDataLocal.modePick == 1)
+                if(PlayerDataLocal.modePick == ModePicked.singlePlayer)
                 {//if coop mode
 
                     if (Singleton<PlayerManager>.Instance.playersInstance.Length == 1)

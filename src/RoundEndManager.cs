@@ -65,7 +65,7 @@ public class RoundEndManager : Singleton<RoundEndManager>
             return;
 
         //Specific for level 1-1
-        if (levelInt == "1" && worldInt == "1" && PlayerDataLocal.modePick == 1 && Singleton<PlayerManager>.Instance.playersInstance.Length == 1)
+        if (levelInt == "1" && worldInt == "1" && PlayerDataLocal.modePick == ModePicked.singlePlayer && Singleton<PlayerManager>.Instance.playersInstance.Length == 1)
             levelInt = "1_1";
 
         // Builds the leaderboard suffix, e.g. world "2" and level "3" give "_2_3"; the solo 1-1
@@ -233,7 +233,7 @@ public class RoundEndManager : Singleton<RoundEndManager>
         else
         {
             // A score that ranks in the table of its mode asks for a name before the game end.
-            int hsRank = PlayerDataLocal.modePick != 1 ? HighScoresManagerMulti.GetRank(Singleton<ScoreManager>.Instance.scoreForPlayers[roundPlayer])
+            int hsRank = PlayerDataLocal.modePick != ModePicked.singlePlayer ? HighScoresManagerMulti.GetRank(Singleton<ScoreManager>.Instance.scoreForPlayers[roundPlayer])
                 : Singleton<PlayerManager>.Instance.playersInstance.Length == 1 ? HighScoresManager.GetRank(Singleton<ScoreManager>.Instance.ScoreTotalPlayers)
                 : HighScoresManagerCoop.GetRank(Singleton<ScoreManager>.Instance.ScoreTotalPlayers);
 
@@ -285,7 +285,7 @@ public class RoundEndManager : Singleton<RoundEndManager>
 
         // modePick 1 is the points mode, split by player count into solo and team boards; modePick
         // 0 posts the match winner's total.
-        if (PlayerDataLocal.modePick == 1)
+        if (PlayerDataLocal.modePick == ModePicked.singlePlayer)
         {
             if (Singleton<PlayerManager>.Instance.playersInstance.Length == 1)
                 SteamManager.UpdateLeaderboard("SOLO" + levelID, Singleton<ScoreManager>.Instance.ScoreTotalPlayers);
@@ -314,7 +314,7 @@ public class RoundEndManager : Singleton<RoundEndManager>
         {
             if (PlayerDataLocal.modePick == 0)
                 SteamManager.UnlockAchievement("VERSUS_MASTER");
-            else if (PlayerDataLocal.modePick == 1)
+            else if (PlayerDataLocal.modePick == ModePicked.singlePlayer)
             {
                 if(Singleton<PlayerManager>.Instance.playersInstance.Length == 1)
                     SteamManager.UnlockAchievement("SOLO_MASTER");
