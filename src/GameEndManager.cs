@@ -205,8 +205,8 @@ public class GameEndManager : Singleton<GameEndManager> {
 				Vector3 pos = Camera.main.ScreenToWorldPoint(new Vector3((Screen.width/2), Screen.height/2,10+i));
 				float distanceBetweenpanel = 6f;
 				// Centers the row: with 3 players and 6 spacing the offsets are -6, 0 and 6.
-				float spacingY = (i) * distanceBetweenpanel - ((Singleton<PlayerManager>.Instance.playersInstance.Length - 1) * (distanceBetweenpanel/2));
-				Vector3 newPos = new Vector3 ((pos.x) + spacingY, pos.y, pos.z);
+				float spacingX = (i) * distanceBetweenpanel - ((Singleton<PlayerManager>.Instance.playersInstance.Length - 1) * (distanceBetweenpanel/2));
+				Vector3 newPos = new Vector3 ((pos.x) + spacingX, pos.y, pos.z);
 				panelPositions[i] = newPos;
 				// Panels are created 20 units above their place and slide down to panelPositions
 				// in ShowPanels.
