@@ -227,19 +227,19 @@ public class GameEndManager : Singleton<GameEndManager> {
 				highlighters[i] = endGamePanelInstances[i].gameObject.transform.FindChild("Highlighter").gameObject;
 				highlighters[i].GetComponent<SpriteRenderer>().color = highLitColor;
 				highlighters[i].SetActive(false);
-				Color thirdColor = new Color (Singleton<PlayerColorsManager>.Instance.playerColors[i].playerColorBase.r,Singleton<PlayerColorsManager>.Instance.playerColors[i].playerColorBase.g,Singleton<PlayerColorsManager>.Instance.playerColors[i].playerColorBase.b,0.5f);
-				HSBColor hsb = HSBColor.FromColor(thirdColor);
+				Color scoreBGColor = new Color (Singleton<PlayerColorsManager>.Instance.playerColors[i].playerColorBase.r,Singleton<PlayerColorsManager>.Instance.playerColors[i].playerColorBase.g,Singleton<PlayerColorsManager>.Instance.playerColors[i].playerColorBase.b,0.5f);
+				HSBColor hsb = HSBColor.FromColor(scoreBGColor);
 				// Lowers brightness by 0.2 for the score background tint.
 				hsb.b -= 0.2f;
-				thirdColor = HSBColor.ToColor(hsb);
+				scoreBGColor = HSBColor.ToColor(hsb);
 				scoresTexts[i] = endGamePanelInstances[i].gameObject.transform.FindChild("Score").gameObject.GetComponent<TextMesh>();
 				combosTexts[i] = endGamePanelInstances[i].gameObject.transform.FindChild("ComboScore").gameObject.GetComponent<TextMesh>();
 				stealsTexts[i] = endGamePanelInstances[i].gameObject.transform.FindChild("StealScore").gameObject.GetComponent<TextMesh>();
 				closesTexts[i] = endGamePanelInstances[i].gameObject.transform.FindChild("CloseScore").gameObject.GetComponent<TextMesh>();
-				scoresTexts[i].gameObject.transform.FindChild("scoreBG").GetComponent<Renderer>().material.color = thirdColor;
-				combosTexts[i].gameObject.transform.FindChild("scoreBG").GetComponent<Renderer>().material.color = thirdColor;
-				stealsTexts[i].gameObject.transform.FindChild("scoreBG").GetComponent<Renderer>().material.color = thirdColor;
-				closesTexts[i].gameObject.transform.FindChild("scoreBG").GetComponent<Renderer>().material.color = thirdColor;
+				scoresTexts[i].gameObject.transform.FindChild("scoreBG").GetComponent<Renderer>().material.color = scoreBGColor;
+				combosTexts[i].gameObject.transform.FindChild("scoreBG").GetComponent<Renderer>().material.color = scoreBGColor;
+				stealsTexts[i].gameObject.transform.FindChild("scoreBG").GetComponent<Renderer>().material.color = scoreBGColor;
+				closesTexts[i].gameObject.transform.FindChild("scoreBG").GetComponent<Renderer>().material.color = scoreBGColor;
 			}
 	}
 	
