@@ -291,17 +291,17 @@ public class GameEndManager : Singleton<GameEndManager> {
 	AudioSource GetWinnerMusic(){
 		// Chooses the jingle by the winner's playerName; an unknown name falls back to the menu
 		// music.
-		string result = Singleton<PlayerManager>.Instance.playersInstance[gamePlayer].GetComponent<CustomController>().playerName;
-		if (result == "FatMaxk"){
+		string winnerName = Singleton<PlayerManager>.Instance.playersInstance[gamePlayer].GetComponent<CustomController>().playerName;
+		if (winnerName == "FatMaxk"){
 			return Singleton<SoundManager>.Instance.FMJingle;
 		}else{
-			if (result == "DoubleTrouble"){
+			if (winnerName == "DoubleTrouble"){
 				return Singleton<SoundManager>.Instance.DTJingle;
 			}else{
-				if (result == "GarbageKing"){
+				if (winnerName == "GarbageKing"){
 					return Singleton<SoundManager>.Instance.GKJingle;
 				}else{
-					if (result == "MarcAndre"){
+					if (winnerName == "MarcAndre"){
 						return Singleton<SoundManager>.Instance.MAJingle;
 					}else{
 						return Singleton<SoundManager>.Instance.MenuMusic;
