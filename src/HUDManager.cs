@@ -86,19 +86,19 @@ public class HUDManager : Singleton<HUDManager> {
 
 	//FONCTION DE COULEURS ET D'ICON
 	public void UpdateColorAndIcons() {
-		int test = 0;
+		int playerIndex = 0;
 		// Keeps each background's alpha and changes only its RGB to the player color.
 		foreach (MeshRenderer t in scoresBackground) {
-			Color tempColor = PlayerColorsManager.Instance.playerColors[test].playerColorSat;
+			Color tempColor = PlayerColorsManager.Instance.playerColors[playerIndex].playerColorSat;
 			t.material.color = new Color (tempColor.r,tempColor.g,tempColor.b,t.material.color.a);
-			test++;
+			playerIndex++;
 		}
 
-		int test2 = 0;
+		int iconIndex = 0;
 		// scoresIcons needs at least as many slots as playerIcons.
 		foreach (Sprite tempIcon in PlayerColorsManager.Instance.playerIcons) {
-			scoresIcons[test2].sprite = tempIcon;
-			test2++;
+			scoresIcons[iconIndex].sprite = tempIcon;
+			iconIndex++;
 		}
 	}
 
