@@ -247,17 +247,17 @@ public class SinglePlayerManager : Singleton<SinglePlayerManager>
         if (isLevelingUp)
             return;
 
-        float text = TimerMax - TimerCurrent;
+        float timeLeft = TimerMax - TimerCurrent;
 
-        if (text < 5)
+        if (timeLeft < 5)
         {
-            text = Mathf.Round(text * 100) / 100;
+            timeLeft = Mathf.Round(timeLeft * 100) / 100;
         }
         else
         {
-            text = Mathf.Round(text * 1) / 1;
+            timeLeft = Mathf.Round(timeLeft * 1) / 1;
         }
-       textForLvl.text = text.ToString();
+       textForLvl.text = timeLeft.ToString();
     }
 
     bool PumpLineEnding = false;
