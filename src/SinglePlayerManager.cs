@@ -160,12 +160,12 @@ public class SinglePlayerManager : Singleton<SinglePlayerManager>
     void SpawnTimer()
     {
         //spawn left -> right
-        GameObject usedGameObject = Instantiate(TimerGameObjectPrefab, Vector3.zero, Quaternion.identity) as GameObject;
-        TimerObject = usedGameObject.transform.GetChild(0);
-        TimerObjectParent = usedGameObject.transform;
+        GameObject gameObjectLeftToRight = Instantiate(TimerGameObjectPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        TimerObject = gameObjectLeftToRight.transform.GetChild(0);
+        TimerObjectParent = gameObjectLeftToRight.transform;
         timerRenderer = TimerObject.GetComponent<Renderer>();
 
-        timerBoutRond = usedGameObject.GetComponentInChildren<SpriteRenderer>().gameObject.transform;
+        timerBoutRond = gameObjectLeftToRight.GetComponentInChildren<SpriteRenderer>().gameObject.transform;
         timerBoutRondRenderer = timerBoutRond.GetComponent<SpriteRenderer>();
 
         //spawn right -> left
