@@ -68,14 +68,14 @@ public class VisualLevelCounter : MonoBehaviour
 		{
 			for (int j = 0; j < column; j++) 
 			{
-				var tempgo = Instantiate(counterPrefab, transform.position, Quaternion.identity) as GameObject;
-				tempgo.transform.parent = transform;
+				var counterObject = Instantiate(counterPrefab, transform.position, Quaternion.identity) as GameObject;
+				counterObject.transform.parent = transform;
 
 				// Spacing is 0.7 of the prefab's scale, so lights overlap slightly; rows go
 				// downward.
-				tempgo.transform.localPosition = new Vector3(j * tempgo.transform.localScale.x * 0.7f , - i * tempgo.transform.localScale.x * 0.7f ,0);
+				counterObject.transform.localPosition = new Vector3(j * counterObject.transform.localScale.x * 0.7f , - i * counterObject.transform.localScale.x * 0.7f ,0);
 
-				counters.Add(tempgo.GetComponent<Counter>()); 
+				counters.Add(counterObject.GetComponent<Counter>()); 
 			}
 		}
 	}
