@@ -66,25 +66,25 @@ public class ShowPlayersIcons : MonoBehaviour
     private void CenterSlots()
     {
         //Default with all players offset
-        float dictPosOnAxis = -2.1f;
+        float startPosOnAxis = -2.1f;
 
         if (playerCount == 4)
-            dictPosOnAxis = startingPos4;
+            startPosOnAxis = startingPos4;
 
         if (playerCount == 3)
-            dictPosOnAxis = startingPos3;
+            startPosOnAxis = startingPos3;
 
         if (playerCount == 2)
-            dictPosOnAxis = startingPos2;
+            startPosOnAxis = startingPos2;
 
         // startingPos1 has no initializer, so it is 0 unless set in the inspector.
         if (playerCount == 1)
-            dictPosOnAxis = startingPos1;
+            startPosOnAxis = startingPos1;
 
         for (int i = 0; i < playerCount; i++)
         {
             // Slots step right by spacing from the start offset, e.g. 3 players: -1.4, 0, 1.4.
-            Vector3 newPos = new Vector3(dictPosOnAxis + spacing * i, 0, 0);
+            Vector3 newPos = new Vector3(startPosOnAxis + spacing * i, 0, 0);
             playerSlots[i].playerSlotParent.transform.localPosition = newPos;
         }
         
