@@ -330,13 +330,13 @@ public class RoundEndManager : Singleton<RoundEndManager>
     {
         // Guards a zero setting so at least one column is built, the one GetCurrentIcons sized
         // iconsInstances with.
-        int ite = Singleton<GameModeManager>.Instance.roundsToWinGame;
-        if (ite == 0)
-            ite = 1;
+        int columns = Singleton<GameModeManager>.Instance.roundsToWinGame;
+        if (columns == 0)
+            columns = 1;
 
         for (int j = 0; j < Singleton<PlayerManager>.Instance.playersInstance.Length; j++)
 
-            for (int i = 0; i < ite; i++)
+            for (int i = 0; i < columns; i++)
             {
                 //Spawn for the icons on the middle of screen
                 Vector3 itemLocation = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width / 2, Screen.height / 2, 4.9f));
