@@ -128,26 +128,26 @@ public class HighScoreNameInput : MonoBehaviour
     /// </summary>
     void UpdateLetter(int value)
     {
-        int val = currentChar + value;
+        int newChar = currentChar + value;
 
-        if (val > 26)
+        if (newChar > 26)
         {
-            val = 0;
+            newChar = 0;
         }
-        else if (val < 0)
+        else if (newChar < 0)
         {
-            val = 26;
+            newChar = 26;
         }
 
-        letterBox[currentSelected].text = alpha[val].ToString();
-        currentChar = val;
+        letterBox[currentSelected].text = alpha[newChar].ToString();
+        currentChar = newChar;
     }
 
     void HighlightLetter(int currentSelected)
     {
-        foreach (TextMesh i in letterBox)
+        foreach (TextMesh letter in letterBox)
         {
-            i.color = Color.white;
+            letter.color = Color.white;
         }
         letterBox[currentSelected].color = Color.black;
     }
