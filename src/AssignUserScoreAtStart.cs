@@ -332,12 +332,12 @@ public class AssignUserScoreAtStart : MonoBehaviour {
 
         for (int i = 0; i < steamUserInfoNearPlayer.Length; i++)
         {
-            LeaderboardEntry_t currentI = steamUserInfoNearPlayer[i];
-            CSteamID entryID = currentI.m_steamIDUser;
+            LeaderboardEntry_t entry = steamUserInfoNearPlayer[i];
+            CSteamID entryID = entry.m_steamIDUser;
 
-            nearPlayerPos[i].text = currentI.m_nGlobalRank.ToString();
-            nearPlayerNames[i].text = SteamFriends.GetFriendPersonaName(currentI.m_steamIDUser);
-            nearPlayerScores[i].text = currentI.m_nScore.ToString();
+            nearPlayerPos[i].text = entry.m_nGlobalRank.ToString();
+            nearPlayerNames[i].text = SteamFriends.GetFriendPersonaName(entry.m_steamIDUser);
+            nearPlayerScores[i].text = entry.m_nScore.ToString();
 
             HighlightCurrent(nearPlayerNames[i], nearPlayerPos[i], nearPlayerScores[i], entryID, ourID);
 
