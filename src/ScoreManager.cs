@@ -114,9 +114,7 @@ public class ScoreManager : Singleton<ScoreManager>
             pointText = "0";
         }
 
-        int parsedIntFromHud = int.Parse(pointText);
-
-        scoreForPlayers[player] = parsedIntFromHud;
+        scoreForPlayers[player] = int.Parse(pointText);
     }
 
     public bool isInt(string s)
