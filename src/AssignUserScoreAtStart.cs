@@ -161,8 +161,7 @@ public class AssignUserScoreAtStart : MonoBehaviour {
         StopAllCoroutines();
         SteamManager.Instance.StopAllCoroutines();
 
-        GameObject container = GameObject.Find("SteamManager");
-        Destroy(container);
+        Destroy(GameObject.Find("SteamManager"));
     }
 	
 	// Update is called once per frame
