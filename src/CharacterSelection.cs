@@ -416,7 +416,7 @@ public class CharacterSelection : MonoBehaviour
         // numbers when the scene loads.
         RemoveZeros();
         PlayerManager.newPlayers.Sort((a, b) => a.GetComponent<CustomController>().playerInt.CompareTo(b.GetComponent<CustomController>().playerInt));
-        if (PlayerDataLocal.modePick == 1)
+        if (PlayerDataLocal.modePick == ModePicked.singlePlayer)
             LoadingScreen.Instance.StartCoroutine("LoadLevelScreen", "SoloSelection");
         else
             LoadingScreen.Instance.StartCoroutine("LoadLevelScreen", "MultiSelection");

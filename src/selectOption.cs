@@ -303,7 +303,7 @@ public class SelectOption : MonoBehaviour {
 
                 case 1:
 
-                    PlayerDataLocal.modePick = 1;
+                    PlayerDataLocal.modePick = ModePicked.singlePlayer;
                     Singleton<RumbleManager>.Instance.StartVibrate (_playerObject, 0.3f, 0.1f);
                     Singleton<SoundManager>.Instance.StartSound (Singleton<SoundManager>.Instance.confirmSound);
                     if (PlayerData.isTutorialValue == true) {
