@@ -410,17 +410,17 @@ public class OptionsMenuSelection : MonoBehaviour {
   
     void ApplyOptions ()
     {
-        int resInt1 = Mathf.RoundToInt (currentResolution.x);
-        int resInt2 = Mathf.RoundToInt (currentResolution.y);
+        int width = Mathf.RoundToInt (currentResolution.x);
+        int height = Mathf.RoundToInt (currentResolution.y);
     
-        Screen.SetResolution (resInt1, resInt2, !windowMode);
+        Screen.SetResolution (width, height, !windowMode);
         // A zero width or height falls back to 640x480 after the first call, but the zero values
         // are still logged and saved.
-        if ((resInt1 == 0) || (resInt2 == 0)) {
+        if ((width == 0) || (height == 0)) {
             Screen.SetResolution (640, 480, !windowMode);
         }
 
-        Debug.Log ("[Options] Resolution changed : " + resInt1 + " x " + resInt2);
+        Debug.Log ("[Options] Resolution changed : " + width + " x " + height);
 
         UpdateLanguage ();
 
@@ -438,8 +438,8 @@ public class OptionsMenuSelection : MonoBehaviour {
         PlayerData.vibrateOnOffValue = !options [6].GetComponentInChildren<Checkbox> ().isChecked;
 
         PlayerData.windowModeValue = windowMode;
-        PlayerData.chosenResolutionValueX = resInt1;
-        PlayerData.chosenResolutionValueY = resInt2;
+        PlayerData.chosenResolutionValueX = width;
+        PlayerData.chosenResolutionValueY = height;
 
         // Saved after all PlayerData fields are set, so one save writes the whole options state.
         GameSave.Save ();
@@ -456,19 +456,19 @@ public class OptionsMenuSelection : MonoBehaviour {
     /// </summary>
     void ApplyResolution ()
     {
-        int resInt1 = Mathf.RoundToInt (currentResolution.x);
-        int resInt2 = Mathf.RoundToInt (currentResolution.y);
+        int width = Mathf.RoundToInt (currentResolution.x);
+        int height = Mathf.RoundToInt (currentResolution.y);
 
-        Screen.SetResolution (resInt1, resInt2, !windowMode);
-        if ((resInt1 == 0) || (resInt2 == 0)) {
+        Screen.SetResolution (width, height, !windowMode);
+        if ((width == 0) || (height == 0)) {
             Screen.SetResolution (640, 480, !windowMode);
         }
 
-        Debug.Log ("[Options] Resolution changed : " + resInt1 + " x " + resInt2);
+        Debug.Log ("[Options] Resolution changed : " + width + " x " + height);
 
         PlayerData.windowModeValue = windowMode;
-        PlayerData.chosenResolutionValueX = resInt1;
-        PlayerData.chosenResolutionValueY = resInt2;
+        PlayerData.chosenResolutionValueX = width;
+        PlayerData.chosenResolutionValueY = height;
 
         GameSave.Save ();
 
