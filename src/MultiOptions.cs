@@ -49,10 +49,10 @@ public class MultiOptions : MonoBehaviour {
 
 	void Awake(){
 		_playerObject = ReInput.players.GetSystemPlayer(); //Rewired player object initialisation
-		Controller[] system = ReInput.controllers.GetControllers(ControllerType.Joystick); //Get joystick controllers
+		Controller[] joysticks = ReInput.controllers.GetControllers(ControllerType.Joystick); //Get joystick controllers
 		// Joysticks are added without removing them from other players, so the system player reads
 		// every connected pad.
-		if (system != null) foreach(var c in system) _playerObject.controllers.AddController(c, false); //Attach the controllers to the system player
+		if (joysticks != null) foreach(var c in joysticks) _playerObject.controllers.AddController(c, false); //Attach the controllers to the system player
 	}
 
 	/*---- START METHODS ----*/

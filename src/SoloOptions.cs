@@ -21,8 +21,8 @@ public class SoloOptions : MonoBehaviour {
 
 	void Awake(){
 		_playerObject = ReInput.players.GetSystemPlayer(); //Rewired player initialisation
-		Controller[] system = ReInput.controllers.GetControllers(ControllerType.Joystick); //Get joystick controllers
-		if (system != null) foreach(var c in system) _playerObject.controllers.AddController(c, false); //Attach all controllers
+		Controller[] joysticks = ReInput.controllers.GetControllers(ControllerType.Joystick); //Get joystick controllers
+		if (joysticks != null) foreach(var c in joysticks) _playerObject.controllers.AddController(c, false); //Attach all controllers
 		// Index 0 is Easy. The text shown in difficultyText is not set here, so it comes from the
 		// scene until the first input.
 		currentMode = 0; //set 'easy' mode as default difficulty
