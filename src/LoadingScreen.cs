@@ -79,8 +79,8 @@ public class LoadingScreen : Singleton<LoadingScreen>
 
     void BuildLoadScreen()
     {
-        int newObject = UnityEngine.Random.Range(0, loadScreenObject.Length);
-        loadScreenInstance = Instantiate(loadScreenObject[newObject], transform.position + Vector3.forward, Quaternion.identity) as GameObject;
+        int screenIndex = UnityEngine.Random.Range(0, loadScreenObject.Length);
+        loadScreenInstance = Instantiate(loadScreenObject[screenIndex], transform.position + Vector3.forward, Quaternion.identity) as GameObject;
 
         // Full view size of an orthographic camera, e.g. size 5 at 16:9 gives about 17.8 by 10.
         float width = Camera.main.orthographicSize * 2 * Screen.width / Screen.height;
