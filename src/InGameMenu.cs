@@ -19,7 +19,7 @@ public class InGameMenu : MonoBehaviour
     GameObject selectedItem;
     int selectedIndex = 0;
     bool isWait = false;
-    float timeStart;
+    float startTimeScale;
     private Player _playerObject;
 
     void Awake()
@@ -58,7 +58,7 @@ public class InGameMenu : MonoBehaviour
             menuItems[i].transform.localScale = new Vector3(25, 25, 25);
         }
         selectedItem.GetComponent<Renderer>().material.color = new Color(1, 1, 1, 1);
-        timeStart = Time.timeScale;
+        startTimeScale = Time.timeScale;
     }
 
 	void Update ()
