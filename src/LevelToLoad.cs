@@ -24,8 +24,8 @@ public class LevelToLoad : MonoBehaviour
         // Resets the scale and opacity changed by the exit animation, so re-enabled entries look
         // right.
         transform.localScale = new Vector3(0.4659752f, 0.4659752f, 0.4659752f);
-        SpriteRenderer temp = gameObject.GetComponent<SpriteRenderer>();
-        temp.material.color = new Color(temp.material.color.r, temp.material.color.g, temp.material.color.b, 1.0f);
+        SpriteRenderer spriteRenderer = gameObject.GetComponent<SpriteRenderer>();
+        spriteRenderer.material.color = new Color(spriteRenderer.material.color.r, spriteRenderer.material.color.g, spriteRenderer.material.color.b, 1.0f);
     }
 
     void Start()
@@ -54,8 +54,8 @@ public class LevelToLoad : MonoBehaviour
 
     void SetRandomColor()
     {
-        SpriteRenderer temp = GetComponent<SpriteRenderer>();
+        SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
         Color newColor = new Color(UnityEngine.Random.Range(0.0f, 1.0f), UnityEngine.Random.Range(0.0f, 1.0f), UnityEngine.Random.Range(0.0f, 1.0f), 1.0f);
-        temp.color = newColor;
+        spriteRenderer.color = newColor;
     }
 }
