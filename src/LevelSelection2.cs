@@ -187,12 +187,12 @@ public class LevelSelection2 : MonoBehaviour
 
     void SetColors()
     {
-        LevelSelection2 temp = worlds[currentWorld].GetComponent<LevelSelection2>();
-        for (int i = 0; i < temp.levels.Length; i++ )
+        LevelSelection2 shownWorld = worlds[currentWorld].GetComponent<LevelSelection2>();
+        for (int i = 0; i < shownWorld.levels.Length; i++ )
         {
             // Colours the target world's levels with this instance's colour table, indexed by the
             // current world.
-            temp.levels[i].GetComponent<SpriteRenderer>().color = LevelColorsNameRef.LevelColor[currentWorld];
+            shownWorld.levels[i].GetComponent<SpriteRenderer>().color = LevelColorsNameRef.LevelColor[currentWorld];
         }
     }
 
@@ -253,14 +253,14 @@ public class LevelSelection2 : MonoBehaviour
         {
             // The level is read from the active world's component, because this instance may
             // belong to another world.
-            LevelToLoad temp = worlds[currentWorld].GetComponent<LevelSelection2>().levels[currentLevel].GetComponent<LevelToLoad>();
+            LevelToLoad level = worlds[currentWorld].GetComponent<LevelSelection2>().levels[currentLevel].GetComponent<LevelToLoad>();
 
-            bool isUnlocked = temp.unlocked;
+            bool isUnlocked = level.unlocked;
             if (!isUnlocked) return;
 
             Singleton<SoundManager>.Instance.StartSound(Singleton<SoundManager>.Instance.confirmSound, false);
 
-            string newLevelToLoad = temp.levelToLoadName;
+            string newLevelToLoad = level.levelToLoadName;
 
             // An unlocked level with an empty scene name does not load anything.
             if (newLevelToLoad != string.Empty)
