@@ -255,8 +255,7 @@ public class LevelSelection2 : MonoBehaviour
             // belong to another world.
             LevelToLoad level = worlds[currentWorld].GetComponent<LevelSelection2>().levels[currentLevel].GetComponent<LevelToLoad>();
 
-            bool isUnlocked = level.unlocked;
-            if (!isUnlocked) return;
+            if (!level.unlocked) return;
 
             Singleton<SoundManager>.Instance.StartSound(Singleton<SoundManager>.Instance.confirmSound, false);
 
