@@ -231,7 +231,7 @@ public class GridManager : Singleton < GridManager > {
 				for (int j = 0; j < CamWidth ; j++) {
 
 				// Throws if a key already exists, so this must run only once per grid.
-				gridPoints.Add (new Vector3 (GridMarkerBottomLeft.position.x + j, GridMarkerBottomLeft.position.y + i ,0), new GridPoint ((Vector2) new Vector3 (GridMarkerBottomLeft.position.x + j, GridMarkerBottomLeft.position.y + i, 0))); 
+				gridPoints.Add (new Vector3 (GridMarkerBottomLeft.position.x + j, GridMarkerBottomLeft.position.y + i ,0), new GridPoint (new Vector3 (GridMarkerBottomLeft.position.x + j, GridMarkerBottomLeft.position.y + i, 0))); 
 			}
 		}
     }
@@ -553,7 +553,7 @@ public class GridManager : Singleton < GridManager > {
 		List<GameObject> cubeList = new List<GameObject> ();
 
 		foreach (var item in MoveThrowCubes) {
-			cubeList.Add(item.gameObject as GameObject);
+			cubeList.Add(item.gameObject);
 		}
 		for (int i = 0; i < cubeList.Count; i++) {
 			Destroy (cubeList[i].gameObject);
