@@ -177,35 +177,35 @@ public class PlayerManager : Singleton<PlayerManager>
     void ResetPlayerNumber () {
         for (int i = 0; i < playerString.Count; i ++) {
             // Slot i becomes player i+1, e.g. the second instance gets isPlayer2 and playerInt 2.
-            CustomController thing = playersInstance[i].GetComponent<CustomController>();
+            CustomController controller = playersInstance[i].GetComponent<CustomController>();
             switch (i) {
                 case 0:
-                    thing.isPlayer1 = true;
-                    thing.isPlayer2 = false;
-                    thing.isPlayer3 = false;
-                    thing.isPlayer4 = false;
-                    thing.playerInt =  1;
+                    controller.isPlayer1 = true;
+                    controller.isPlayer2 = false;
+                    controller.isPlayer3 = false;
+                    controller.isPlayer4 = false;
+                    controller.playerInt =  1;
                     break;
                 case 1:
-                    thing.isPlayer1 = false;
-                    thing.isPlayer2 = true;
-                    thing.isPlayer3 = false;
-                    thing.isPlayer4 = false;
-                    thing.playerInt = 2;
+                    controller.isPlayer1 = false;
+                    controller.isPlayer2 = true;
+                    controller.isPlayer3 = false;
+                    controller.isPlayer4 = false;
+                    controller.playerInt = 2;
                     break;
                 case 2:
-                    thing.isPlayer1 = false;
-                    thing.isPlayer2 = false;
-                    thing.isPlayer3 = true;
-                    thing.isPlayer4 = false;
-                    thing.playerInt = 3;
+                    controller.isPlayer1 = false;
+                    controller.isPlayer2 = false;
+                    controller.isPlayer3 = true;
+                    controller.isPlayer4 = false;
+                    controller.playerInt = 3;
                     break;
                 case 3:
-                    thing.isPlayer1 = false;
-                    thing.isPlayer2 = false;
-                    thing.isPlayer3 = false;
-                    thing.isPlayer4 = true;
-                    thing.playerInt = 4;
+                    controller.isPlayer1 = false;
+                    controller.isPlayer2 = false;
+                    controller.isPlayer3 = false;
+                    controller.isPlayer4 = true;
+                    controller.playerInt = 4;
                     break;
             }
         }
