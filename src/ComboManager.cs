@@ -184,12 +184,12 @@ public class ComboManager : Singleton<ComboManager> {
         if (Singleton<GameModeManager>.Instance.isMenu)
             return;
 
-        bool isFirst = false;
+        bool skipCube = false;
         foreach (CubeState currentCube in comboToAffect.cubesInCombo)
         {
             // Coins spawn on every other cube in set order: the first, third, fifth and so on. A
             // 5-cube combo gives 3 coins.
-            if(!isFirst)
+            if(!skipCube)
             {
                 GameObject point = Instantiate(CoinPoints, currentCube.truePosition, Quaternion.identity) as GameObject;
                 Vector3 dir = Vector3.Normalize(currentCube.truePosition - comboToAffect.middleOfCombo);
@@ -206,7 +206,7 @@ public class ComboManager : Singleton<ComboManager> {
                 point.GetComponent<PickUpPoints>().pointValue = comboToAffect.pointsPerBlock;
             }
 
-            isFirst = !isFirst;
+            skipCube = !skipCube;
         }
     }
     IEnumerator SpawnVisualPoints(ComboMain combo)
