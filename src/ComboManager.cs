@@ -388,7 +388,7 @@ public class ComboManager : Singleton<ComboManager> {
         CubeState lastBlockCubeState = combo.lastBlockAdded.gameObject.GetComponent<CubeState>();
         Vector3 tetoFinalPoint = new Vector3(-1, -1, -1);
         int i;
-        int isOnEnd = 0;
+        int edgeStep = 0;
         bool isOnEdge = false;
         // This walks outward from the last block along its direction, one cell per step, for up to
         // 44 steps. It stops at the first cell whose cube is not in this combo. (-1,-1,-1) means
@@ -401,18 +401,18 @@ public class ComboManager : Singleton<ComboManager> {
             currentPoint = Singleton<GridManager>.Instance.SeeIfPointToCheckIsOutOfGrid(currentPoint);
 
             // When the grid check moves the point, the walk has left the grid. The first such step
-            // is recorded in isOnEnd, and later steps are pushed further along the direction by
+            // is recorded in edgeStep, and later steps are pushed further along the direction by
             // how far they are past that step.
             if(currentPoint != currentPointBeforeCheck)
             {
-                if(isOnEnd == 0)
+                if(edgeStep == 0)
                 {
-                    isOnEnd = i;
+                    edgeStep = i;
                     isOnEdge = true;
                 }
-                else if(isOnEnd > 0)
+                else if(edgeStep > 0)
                 {
-                    currentPoint = currentPoint + (combo.lastBlockAdded.direction * (i - isOnEnd));
+                    currentPoint = currentPoint + (combo.lastBlockAdded.direction * (i - edgeStep));
                 }
             }
 
@@ -423,7 +423,7 @@ public class ComboManager : Singleton<ComboManager> {
             {
                 // On the exact step that left the grid, the unadjusted position is used as the
                 // target.
-                if(isOnEdge && (i-isOnEnd) == 0)
+                if(isOnEdge && (i-edgeStep) == 0)
                 {
                     currentPoint = currentPointBeforeCheck;
                 }
