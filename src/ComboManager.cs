@@ -245,10 +245,7 @@ public class ComboManager : Singleton<ComboManager> {
         // Points are added 0.3 seconds after the combo ends, after the visual effects have
         // started.
         yield return new WaitForSeconds(0.3f);
-        int pointsToGive = comboToAffect.comboPoints;
-        int playerWinningCombo = comboToAffect.playerWinning;
-
-        Singleton<ScoreManager>.Instance.AddPoints(playerWinningCombo, pointsToGive);
+        Singleton<ScoreManager>.Instance.AddPoints(comboToAffect.playerWinning, comboToAffect.comboPoints);
 
     }
     public void KillCombos(HashSet<ComboMain> listOfComboToKill)
