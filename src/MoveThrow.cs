@@ -146,8 +146,7 @@ public class MoveThrow : MonoBehaviour
             // it has looped.
             if (hit.collider.gameObject.layer == 9)
             {
-                GameObject playerToHit = hit.collider.gameObject;
-                HitPlayer(playerToHit);
+                HitPlayer(hit.collider.gameObject);
 
             }
             else if(hit.collider.gameObject.CompareTag("effectCube"))
