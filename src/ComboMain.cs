@@ -111,11 +111,7 @@ public class ComboMain : MonoBehaviour
             Vector3 posFinal = Singleton<GridManager>.Instance.SeeIfPointToCheckIsOutOfGrid(posForTarget); 
             // The indexer throws if posFinal has no grid point, and CubeItContains is used without
             // a null check.
-            CubeState csTemp = Singleton<GridManager>.Instance.gridPoints[posFinal].CubeItContains;
-
-
-
-            csTemp.animatorRef.Play("cube_target", 0);
+            Singleton<GridManager>.Instance.gridPoints[posFinal].CubeItContains.animatorRef.Play("cube_target", 0);
 
             Color colorTemp = Singleton<PlayerColorsManager>.Instance.playerColors[playerWinning - 1].playerColorSat;
 
