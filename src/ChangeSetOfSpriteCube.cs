@@ -88,7 +88,7 @@ public class ChangeSetOfSpriteCube : MonoBehaviour
 			// The tile comes from neighbours only; SetRotation and GetRandomColor are never called
 			// here.
 			int relativePos = getRelativeNeighbor(Cube, CubeToSwitchList);
-			GetRandomSprite (relativePos, Cube.cubeAnimationManagerRef);
+			SetTileSprite (relativePos, Cube.cubeAnimationManagerRef);
 
 			// The clone is refreshed after this block's sprite is chosen, so it copies the new
 			// look.
@@ -289,7 +289,7 @@ public class ChangeSetOfSpriteCube : MonoBehaviour
 	/// Sets only the sprite the animation manager shows; its LateUpdate pushes it to the renderer.
 	/// Codes with no case, such as 10 or 11, set a null sprite.
 	/// </summary>
-	void GetRandomSprite(int position , CubeAnimationManager cubeAnimatorManager)
+	void SetTileSprite(int position , CubeAnimationManager cubeAnimatorManager)
 	{
 		Sprite spriteToChange = null;
 		if(position == 1)
